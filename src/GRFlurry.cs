@@ -50,7 +50,7 @@ public class GRFlurry : MonoBehaviour
 		FlurryAndroid.logEvent(eventName, isTimed);
 	}
 
-	public static void LogEventWithParameters(string eventName, Dictionary<string, string> parameters, bool isTimed)
+	public static void LogEventWithParameters(string eventName, Dictionary<string, string> parameters, bool isTimed = false)
 	{
 		FlurryAndroid.logEvent(eventName, parameters, isTimed);
 	}

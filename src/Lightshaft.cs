@@ -21,7 +21,7 @@ public class Lightshaft : DirectionalMesh {
         // Projects into the background's 0..1 UV space, then into distance units, so the depth
         // matches what the baked background uses.
         lightPosition = LightingManager.backgroundUVMatrix.MultiplyPoint(lightPosition);
-        lightPosition = LightingManager.distanceScale.Multiply(lightPosition);
+        lightPosition = VectorUtils.Multiply(LightingManager.distanceScale, lightPosition);
         // Replaces the material created in Awake, which is left undestroyed.
         _realtimeMaterial = new Material(realtimeShader);
         _realtimeMaterial.SetFloat("_lightDepth", lightPosition.z);

@@ -92,9 +92,8 @@ namespace DrameDor
 					incentiveNetwork.ResetNetworkOrder();
 				}
 
-				// The check is for "placements" but the read is of "placement", which is the key
-				// SaveCurrentConfigFile writes.
-				if(dict.ContainsKey("placements"))
+				// "placement" is the key SaveCurrentConfigFile writes.
+				if(dict.ContainsKey("placement"))
 				{
 					Dictionary<string, object> networks = dict["placement"] as Dictionary<string, object>;
 					

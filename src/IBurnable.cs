@@ -1,0 +1,5 @@
+// Set alight by Flame and FlamingHoop.
+public interface IBurnable
+{
+	void Burn();
+}

@@ -1,0 +1,75 @@
+// Stand-in for NGUI's UIGrid, UIRoot, UIDraggablePanel and UIScrollBar, written from how this project's scripts call them.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIGrid : MonoBehaviour
+{
+	public enum Arrangement { Horizontal, Vertical }
+
+	public Arrangement arrangement = Arrangement.Horizontal;
+	public int maxPerLine = 0;
+	public float cellWidth = 200f;
+	public float cellHeight = 200f;
+	public bool sorted = false;
+
+	void Start()
+	{
+		Reposition();
+	}
+
+	// Lays the active children in cells from the grid's origin, rightward and downward, wrapping after maxPerLine (0: one line).
+	public void Reposition()
+	{
+		List<Transform> list = new List<Transform>();
+		for (int i = 0; i < transform.childCount; i++)
+		{
+			Transform t = transform.GetChild(i);
+			if (t.gameObject.activeSelf)
+			{
+				list.Add(t);
+			}
+		}
+		if (sorted)
+		{
+			list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
+		}
+		for (int i = 0; i < list.Count; i++)
+		{
+			int along = maxPerLine > 0 ? i % maxPerLine : i, across = maxPerLine > 0 ? i / maxPerLine : 0;
+			int x = arrangement == Arrangement.Horizontal ? along : across, y = arrangement == Arrangement.Horizontal ? across : along;
+			list[i].localPosition = new Vector3(x * cellWidth, -y * cellHeight, list[i].localPosition.z);
+		}
+	}
+}
+
+public class UIRoot : MonoBehaviour
+{
+	int mHeight = 720;
+
+	// Scales the UI so that manualHeight pixels span two world units (an orthographic camera of size 1).
+	public int manualHeight
+	{
+		get { return mHeight; }
+		set { mHeight = value; Awake(); }
+	}
+
+	void Awake()
+	{
+		transform.localScale = Vector3.one * (2f / mHeight);
+	}
+}
+
+public class UIDraggablePanel : MonoBehaviour
+{
+}
+
+public class UIScrollBar : MonoBehaviour
+{
+	float mValue;
+
+	public float scrollValue
+	{
+		get { return mValue; }
+		set { mValue = Mathf.Clamp01(value); }
+	}
+}

@@ -1,0 +1,16 @@
+// Stand-in for UnityEngine's Debug (Unity 4 API), written for this project's scripts: messages go to Player.Print.
+using System;
+
+namespace UnityEngine
+{
+	public static class Debug
+	{
+		public static void Log(object message) { Player.Print(message == null ? "Null" : message.ToString()); }
+		public static void Log(object message, Object context) { Log(message); }
+		public static void LogWarning(object message) { Player.Print("Warning: " + message); }
+		public static void LogWarning(object message, Object context) { LogWarning(message); }
+		public static void LogError(object message) { Player.Print("Error: " + message); }
+		public static void LogError(object message, Object context) { LogError(message); }
+		public static void LogException(Exception exception) { Player.Print("Exception: " + exception); }
+	}
+}
