@@ -40,7 +40,7 @@ public class UICamera : MonoBehaviour
 		{
 			return;
 		}
-		bool down = Input.touchCount > 0 || Input.GetMouseButton(0);
+		bool down = (Input.touchCount > 0 && Input.GetTouch(0).phase != TouchPhase.Ended) || Input.GetMouseButton(0);
 		Vector3 pos = Input.touchCount > 0 ? (Vector3)Input.GetTouch(0).position : Input.mousePosition;
 		currentTouch.pos = pos;
 		hovered = Raycast(pos);
