@@ -40,6 +40,7 @@ public class ProgressKeeper
     static GRHiddenInt _batsKilled;
     static GRHiddenInt _turretsDeployed;
     static GRHiddenInt _bulletsFired;
+    static GRHiddenInt[] _stats;
 
 
     // Internal
@@ -47,8 +48,8 @@ public class ProgressKeeper
     static GRDataFile _dataFile = null;
 
     /// <summary>
-    /// Each stat reads 0 and ignores writes while its backing field is null; the stat fields are
-    /// never assigned here, so these stay inert.
+    /// Each stat reads 0 and ignores writes while its backing field is null, that is until
+    /// InitializeGameData has made them.
     /// </summary>
     public static int zombiesKilled
     {
@@ -231,11 +232,11 @@ public class ProgressKeeper
     public static List<Achievement> currentCompletedAchievements { get { return _currentCompletedAchievements; } }
 
     /// <summary>
-    /// Hard-wired to false, so callers never see pending achievements.
+    /// True while achievements completed since the last pop-up wait in the queue.
     /// </summary>
     public static bool hasCompletedAchievements
     {
-        get { return false; }
+        get { return _currentCompletedAchievements != null && _currentCompletedAchievements.Count > 0; }
     }
 
     static Dictionary<string, Achievement> _levelAchievements;
@@ -671,23 +672,61 @@ public class ProgressKeeper
 
     public static void CompleteAchievement(int index)
     {
+        if (_achievements[index].CompleteAchievement())
+            _currentCompletedAchievements.Add(_achievements[index]);
+        _dataFile.Save();
     }
 
+    /// <summary>
+    /// Takes the oldest newly completed achievement off the queue; null when it is empty.
+    /// </summary>
     public static Achievement PopFirstCompletedAchievement()
     {
-        return null;
+        if (!hasCompletedAchievements)
+            return null;
+        Achievement a = _currentCompletedAchievements[0];
+        _currentCompletedAchievements.RemoveAt(0);
+        return a;
     }
 
     static void InitializeGameData()
     {
+        _stats = new GRHiddenInt[]
+        {
+            _zombiesKilled = new GRHiddenInt(_dataFile, "zombiesKilled", 0),
+            _headshots = new GRHiddenInt(_dataFile, "headshots", 0),
+            _zombieArmDetachments = new GRHiddenInt(_dataFile, "armDetachments", 0),
+            _zombieLegDetachments = new GRHiddenInt(_dataFile, "legDetachments", 0),
+            _zombiesBurned = new GRHiddenInt(_dataFile, "zombiesBurned", 0),
+            _zombiesExploded = new GRHiddenInt(_dataFile, "zombiesExploded", 0),
+            _lumberjacksKilled = new GRHiddenInt(_dataFile, "lumberjacksKilled", 0),
+            _batsKilled = new GRHiddenInt(_dataFile, "batsKilled", 0),
+            _turretsDeployed = new GRHiddenInt(_dataFile, "turretsDeployed", 0),
+            _bulletsFired = new GRHiddenInt(_dataFile, "bulletsFired", 0),
+        };
     }
 
+    /// <summary>
+    /// Puts the stats counted during play in the data file; Save writes it to disk.
+    /// </summary>
     static void LogGameData()
     {
+        foreach (GRHiddenInt stat in _stats)
+            stat.Save();
     }
 
+    /// <summary>
+    /// Moves every achievement on from its stat (level ones only on their level) and queues the
+    /// newly completed ones for the level-complete pop-up.
+    /// </summary>
     static void CheckAllAchievements()
     {
+        string level = StaticData.currentLevelName;
+        foreach (Achievement a in _achievements)
+        {
+            if (a.CheckAchievement(level))
+                _currentCompletedAchievements.Add(a);
+        }
     }
 
 
@@ -751,6 +790,31 @@ public class ProgressKeeper
 
     static void InitializeAchievements()
     {
+        // Ids key the saved progress: keep each one with its achievement.
+        _achievements = new Achievement[]
+        {
+            new Achievement(_dataFile, "First Blood", () => zombiesKilled, 0, 1, "Kill a zombie", "Killed a zombie"),
+            new Achievement(_dataFile, "Zombie Hunter", () => zombiesKilled, 1, 100, "Kill 100 zombies", "Killed 100 zombies"),
+            new Achievement(_dataFile, "Zombie Slayer", () => zombiesKilled, 2, 1000, "Kill 1000 zombies", "Killed 1000 zombies"),
+            new Achievement(_dataFile, "Sharpshooter", () => headShots, 3, 10, "Make 10 headshots", "Made 10 headshots"),
+            new Achievement(_dataFile, "Head Hunter", () => headShots, 4, 100, "Make 100 headshots", "Made 100 headshots"),
+            new Achievement(_dataFile, "Disarming", () => zombieArmDetachments, 5, 25, "Shoot off 25 arms", "Shot off 25 arms"),
+            new Achievement(_dataFile, "Legless", () => zombieLegDetachments, 6, 25, "Shoot off 25 legs", "Shot off 25 legs"),
+            new Achievement(_dataFile, "Well Done", () => zombiesBurned, 7, 10, "Burn 10 zombies", "Burned 10 zombies"),
+            new Achievement(_dataFile, "Demolition", () => zombiesExploded, 8, 25, "Blow up 25 zombies", "Blew up 25 zombies"),
+            new Achievement(_dataFile, "Bat Catcher", () => batsKilled, 9, 10, "Kill 10 bats", "Killed 10 bats"),
+            new Achievement(_dataFile, "Trigger Happy", () => bulletsFired, 10, 500, "Fire 500 shots", "Fired 500 shots"),
+            new Achievement(_dataFile, "Perfect Start", CurrentLevelStars, 11, 3, "Get 3 stars on Lab 1", "Got 3 stars on Lab 1", "Lab_01"),
+            new Achievement(_dataFile, "Lab Graduate", CurrentLevelStars, 12, 1, "Finish Lab 20", "Finished Lab 20", "Lab_20"),
+            new Achievement(_dataFile, "Ringmaster", CurrentLevelStars, 13, 1, "Finish Circus 15", "Finished Circus 15", "Circus_15"),
+        };
+        _currentCompletedAchievements = new List<Achievement>();
+        _levelAchievements = new Dictionary<string, Achievement>();
+        foreach (Achievement a in _achievements)
+        {
+            if (a.level != null)
+                _levelAchievements[a.level] = a;
+        }
     }
 
 
