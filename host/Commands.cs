@@ -35,7 +35,7 @@ namespace Host
 			}
 			string arg = a.Length > 1 ? a[1].Trim() : "";
 			Guard(() => Do(a[0], arg));
-			return true;
+			return !Player.quitRequested;
 		}
 
 		static void Do(string command, string arg)
@@ -61,15 +61,14 @@ namespace Host
 
 		static void Tap(string name)
 		{
-			GameObject go = Player.ActiveObjects().FirstOrDefault(o => o.name == name && o.GetComponent<Collider>() != null);
+			// The one on screen first (the menu's screens and pages stay active side by side).
+			GameObject go = Player.ActiveObjects().Where(o => o.name == name && o.GetComponent<Collider>() != null).OrderBy(o => OnScreen(o) ? 0 : 1).FirstOrDefault();
 			if (go == null)
 			{
 				Player.Print("no active object with a collider named " + name);
 				return;
 			}
-			Camera cam = Player.ActiveObjects().Select(o => o.GetComponent<Camera>())
-				.Where(c => c != null && c.enabled && (c.cullingMask & (1 << go.layer)) != 0)
-				.OrderByDescending(c => c.depth).FirstOrDefault();
+			Camera cam = Cameras(go).OrderByDescending(c => c.depth).FirstOrDefault();
 			if (cam == null)
 			{
 				Player.Print("no camera renders " + name);
@@ -102,10 +101,24 @@ namespace Host
 				UILabel label = go.GetComponent<UILabel>();
 				tk2dTextMesh mesh = go.GetComponent<tk2dTextMesh>();
 				GUIText gui = go.GetComponent<GUIText>();
-				if (label != null && label.enabled) Text(go, label.text);
-				if (mesh != null && mesh.enabled) Text(go, mesh.text);
+				if (label != null && label.enabled && OnScreen(go)) Text(go, label.text);
+				if (mesh != null && mesh.enabled && OnScreen(go)) Text(go, mesh.text);
 				if (gui != null && gui.enabled) Text(go, gui.text);
 			}
+		}
+
+		// Enabled cameras that render the object's layer.
+		static IEnumerable<Camera> Cameras(GameObject go)
+		{
+			return Player.ActiveObjects().Select(o => o.GetComponent<Camera>()).Where(c => c != null && c.enabled && (c.cullingMask & (1 << go.layer)) != 0);
+		}
+
+		// Inside the view of one of them.
+		static bool OnScreen(GameObject go)
+		{
+			Collider c = go.GetComponent<Collider>();
+			Vector3 at = c != null ? c.bounds.center : go.transform.position;
+			return Cameras(go).Select(cam => cam.WorldToViewportPoint(at)).Any(v => v.z > 0f && v.x >= 0f && v.x <= 1f && v.y >= 0f && v.y <= 1f);
 		}
 
 		static void Text(GameObject go, string text)

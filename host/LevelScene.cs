@@ -1,16 +1,51 @@
-// Builds scene 1, a level, in code.
+// Builds scene 1, a level, in code: cameras, managers and the reticle; LevelManager then loads the HUD and the level file.
 using UnityEngine;
 
 namespace Host
 {
 	public static class LevelScene
 	{
+		// The HUD's layer: its own camera, far off at x 5000 in pixels; its colliders block aiming (ReticleController.noReticleMask).
+		const int HudLayer = 15;
+
 		public static void Build()
 		{
+			// The project's layer collision matrix: shots (10) make their own bounces off walls and platforms (12, 13), pass each other and the dead (9).
+			Physics.IgnoreLayerCollision(10, 9);
+			Physics.IgnoreLayerCollision(10, 10);
+			Physics.IgnoreLayerCollision(10, 12);
+			Physics.IgnoreLayerCollision(10, 13);
+
 			GameObject cam = new GameObject("Main Camera");
 			cam.tag = "MainCamera";
 			cam.transform.position = new Vector3(0f, 0f, -10f);
-			cam.AddComponent<Camera>();
+			Camera main = cam.AddComponent<Camera>();
+			main.orthographic = true;
+			main.cullingMask = ~(1 << HudLayer);
+			cam.AddComponent<CameraShake>();
+
+			// The controller cursor's camera (off without a joystick).
+			GameObject input = new GameObject("InputManager");
+			input.AddComponent<Camera>().enabled = false;
+			input.AddComponent<InputManager>().cursor = new GameObject("Cursor").transform;
+
+			GameObject managers = new GameObject("Managers");
+			managers.AddComponent<LevelManager>();
+			managers.AddComponent<SFXManager>().sounds = new SoundEffect[0];
+			managers.AddComponent<ScoreManager>().scoreDisplay = Resources.Load<RecycleableObject>("UI/ScorePopup");
+			managers.AddComponent<DestructionManager>().maxActiveCubes = 20;
+			managers.AddComponent<ObjectManager>();
+			managers.AddComponent<LightingManager>().blurShader = Shader.Find("Hidden/FastBlur");
+
+			// The reticle and the laser preview's line (a template the controller copies per bounce).
+			LineRenderer line = new GameObject("Laser").AddComponent<LineRenderer>();
+			line.sharedMaterial = new Material(Shader.Find("Laser"));
+			GameObject reticle = new GameObject("Reticle");
+			reticle.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Reticle"));
+			ReticleController rc = new GameObject("ReticleController").AddComponent<ReticleController>();
+			rc.reticle = reticle.transform;
+			rc.bounceLinePrefab = line;
+			rc.bounceLineCount = 3;
 		}
 	}
 }

@@ -150,8 +150,9 @@ public class MainMenu : MonoBehaviour
         }
         else
         {
-            maleCharacter.transform.localPosition = new Vector3(_femaleCharacterStartPosition.x + 800f,
-                                                                _femaleCharacterStartPosition.y, 0f);
+            // Mended: placed the male figure from the female figure's start position.
+            maleCharacter.transform.localPosition = new Vector3(_maleCharacterStartPosition.x + 800f,
+                                                                _maleCharacterStartPosition.y, 0f);
             maleCharacterSprite.SetActive(true);
             femaleCharacterSprite.SetActive(false);
         }

@@ -78,8 +78,11 @@ public abstract class Weapon : MonoBehaviour
 	public void Fire( Projectile p )
 	{
 		_fireTime = Time.time;
+		// A draw playing here was just queued by Reload (OnFired comes first): it follows the fire clip.
+		bool reload = anims.IsPlaying( "draw" ) && !_holstering;
 		anims[ "fire" ].time = 0f;
 		anims.Play( "fire" );
+		if ( reload ) anims.PlayQueued( "draw" );
 	}
 
 	public void Draw()

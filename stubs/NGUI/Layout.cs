@@ -61,6 +61,29 @@ public class UIRoot : MonoBehaviour
 
 public class UIDraggablePanel : MonoBehaviour
 {
+	public UIScrollBar horizontalScrollBar;
+	float mValue = -1f;
+
+	// The scroll bar and the panel follow each other: 0 shows the first child, 1 the last (children laid out along x).
+	void LateUpdate()
+	{
+		if (horizontalScrollBar == null || transform.childCount < 2)
+		{
+			return;
+		}
+		float first = transform.GetChild(0).localPosition.x, range = transform.GetChild(transform.childCount - 1).localPosition.x - first;
+		Vector3 p = transform.localPosition;
+		if (mValue >= 0f && horizontalScrollBar.scrollValue != mValue)
+		{
+			p.x = -(first + horizontalScrollBar.scrollValue * range);
+			transform.localPosition = p;
+		}
+		else
+		{
+			horizontalScrollBar.scrollValue = (-p.x - first) / range;
+		}
+		mValue = horizontalScrollBar.scrollValue;
+	}
 }
 
 public class UIScrollBar : MonoBehaviour

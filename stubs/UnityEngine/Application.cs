@@ -42,6 +42,7 @@ namespace UnityEngine
 		public static void Quit()
 		{
 			Player.Print("Application.Quit");
+			Player.quitRequested = true;
 			MonoBehaviour.Broadcast("OnApplicationQuit");
 		}
 	}

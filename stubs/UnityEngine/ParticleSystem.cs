@@ -30,6 +30,7 @@ namespace UnityEngine
 		bool Emitting { get { return playing && !paused && (looping || time < duration + startLifetime); } }
 		public bool IsAlive(bool withChildren = true)
 		{
+			Wake();
 			if (Emitting || paused || Time.time < emitEnd) return true;
 			if (withChildren) foreach (ParticleSystem p in Children()) if (p.IsAlive(false)) return true;
 			return false;

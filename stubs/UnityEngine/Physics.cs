@@ -8,6 +8,14 @@ namespace UnityEngine
 		const int DefaultRaycastLayers = -5, AllLayers = -1;
 		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 		static Dictionary<long, Contact> contacts = new Dictionary<long, Contact>();
+		static readonly int[] ignored = new int[32];
+
+		// The project's layer collision matrix (Unity keeps it in the physics settings; the host sets it).
+		public static void IgnoreLayerCollision(int a, int b, bool ignore = true)
+		{
+			ignored[a] = ignore ? ignored[a] | 1 << b : ignored[a] & ~(1 << b);
+			ignored[b] = ignore ? ignored[b] | 1 << a : ignored[b] & ~(1 << a);
+		}
 
 		class Contact
 		{
@@ -191,7 +199,7 @@ namespace UnityEngine
 					Rigidbody ra = bodies[i], rb = bodies[k];
 					Collider a = cols[i], b = cols[k];
 					if (k <= i && (object)rb != null || (object)ra == rb || !ra.detectCollisions || ((object)rb != null && !rb.detectCollisions)
-						|| lo[i].x > hi[k].x || lo[k].x > hi[i].x || lo[i].y > hi[k].y || lo[k].y > hi[i].y || lo[i].z > hi[k].z || lo[k].z > hi[i].z) continue;
+						|| (ignored[a.gameObject.layer] & 1 << b.gameObject.layer) != 0 || lo[i].x > hi[k].x || lo[k].x > hi[i].x || lo[i].y > hi[k].y || lo[k].y > hi[i].y || lo[i].z > hi[k].z || lo[k].z > hi[i].z) continue;
 					bool trigger = a.isTrigger || b.isTrigger;
 					if (!trigger && (!(Dynamic(ra) || Dynamic(rb)) || (ra != null && rb != null && joined.Contains(Key(ra, rb))))) continue;
 					long key = Key(a, b);

@@ -1,12 +1,16 @@
 // Stand-in for the engine's player loop: the host API (not Unity's) that registers scenes, runs frames and feeds input.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
+using System.Reflection.Emit;
 
 namespace UnityEngine
 {
 	public static class Player
 	{
 		public static Action<string> Output = Console.WriteLine;
+		// Set by Application.Quit: the host ends.
+		public static bool quitRequested;
 		static readonly Dictionary<int, KeyValuePair<string, Action>> s_Scenes = new Dictionary<int, KeyValuePair<string, Action>>();
 		static readonly List<KeyValuePair<Object, double>> s_Destroy = new List<KeyValuePair<Object, double>>();
 		// While a scene builder runs, Awake/OnEnable wait until it has wired everything (as a scene loads).
@@ -114,6 +118,30 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Reset();
 			Random.seed = 0;
+			quitRequested = false;
+			ResetGameStatics();
+		}
+
+		// As a new process: the static fields of the game and of the plug-in stand-ins start over (the engine's reset above).
+		static void ResetGameStatics()
+		{
+			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				if (a.GetName().Name != "Game" && a != typeof(Player).Assembly) continue;
+				foreach (Type t in a.GetTypes())
+				{
+					if (t.ContainsGenericParameters || t.Namespace == "UnityEngine") continue;
+					foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+					if (t.TypeInitializer == null) continue;
+					// Reflection will not run a type initializer twice: call it from a small method.
+					DynamicMethod m = new DynamicMethod("cctor", null, Type.EmptyTypes, t.Module, true);
+					ILGenerator il = m.GetILGenerator();
+					il.Emit(OpCodes.Call, t.TypeInitializer);
+					il.Emit(OpCodes.Ret);
+					m.Invoke(null, null);
+				}
+			}
 		}
 	}
 }

@@ -103,8 +103,9 @@ namespace UnityEngine
 			float d = Vector3.Dot(a, b);
 			if (d < -0.999999f)
 			{
-				Vector3 axis = Vector3.Cross(Vector3.right, a);
-				if (axis.sqrMagnitude < 1E-06f) axis = Vector3.Cross(Vector3.up, a);
+				// As Unity: right to left turns about y (a 2D figure faces the other way), up to down about x.
+				Vector3 axis = Vector3.Cross(a, Vector3.forward);
+				if (axis.sqrMagnitude < 1E-06f) axis = Vector3.Cross(a, Vector3.up);
 				return AngleAxis(180f, axis);
 			}
 			Vector3 c = Vector3.Cross(a, b);

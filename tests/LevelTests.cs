@@ -1,0 +1,113 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class LevelTests
+{
+	readonly List<string> lines = new List<string>();
+
+	public LevelTests()
+	{
+		Player.Reset(Directory.CreateTempSubdirectory().FullName);
+		Player.Output = lines.Add;
+	}
+
+	void Run(params string[] commands)
+	{
+		foreach (string c in commands) Host.Commands.Run(c);
+	}
+
+	// Lab_01 from the menu, past its start screen when wait is long enough.
+	void StartLab1(string wait)
+	{
+		Host.Commands.Start();
+		Run("tap Play", "wait 1", "tap ThemeLab", "wait 1", "tap 1", "wait " + wait);
+	}
+
+	int Count(string line)
+	{
+		return lines.Count(l => l == line);
+	}
+
+	static GameObject Shot()
+	{
+		return Player.ActiveObjects().FirstOrDefault(o => o.name == "Bullet(Clone)");
+	}
+
+	[Fact]
+	public void TappedLevelLoadsItsFileAndShowsTheStartScreen()
+	{
+		StartLab1("1");
+		Run("show", "list");
+		Assert.Contains("scene: Level", lines);
+		Assert.Contains("StartDay: Day 1", lines);
+		Assert.Contains("StartBest: 0", lines);
+		Assert.Equal(3, Count("ShotIcon: shot"));
+		Assert.Contains("Body (3.00, -7.00, 0.00) layer 8", lines);
+		Assert.Equal("Lab_01", StaticData.currentLevelName);
+		Assert.Equal(3, LevelManager.shots.Length);
+		Assert.Equal(new Vector3(-10f, -7f, 0f), ((PlayerCharacter)Object.FindObjectOfType(typeof(PlayerCharacter))).transform.position);
+		Assert.DoesNotContain(lines, l => l.StartsWith("Exception"));
+	}
+
+	[Fact]
+	public void PointerAimsReleaseFiresAndTheShotsRunOut()
+	{
+		StartLab1("3");
+		Run("down -14 6", "move -14 6");
+		Vector3 muzzle = ReticleController.activeWeapon.muzzle.position;
+		Assert.Equal(new Vector3(-14f, 6f, 0f), ReticleController.instance.reticle.position);
+		LineRenderer laser = Object.FindObjectsOfType(typeof(LineRenderer)).Cast<LineRenderer>().First(l => l.enabled && l.positions[0] == muzzle);
+		Assert.True(Vector3.Angle(laser.positions[1] - muzzle, new Vector3(-14f, 6f, 0f) - muzzle) < 0.1f);
+
+		Run("up");
+		Vector3 start = Shot().transform.position;
+		Assert.True((start - muzzle).magnitude < 1f);
+		Run("wait 0.3");
+		Assert.True(Shot().transform.position.y > start.y + 3f);
+		Assert.True(ReticleController.activeWeapon.anims.IsPlaying("draw"));
+		Run("wait 2", "show");
+		Assert.Null(Shot());
+		Assert.Contains("projectile escaped!", lines);
+		Assert.Equal(2, Count("ShotIcon: shot"));
+
+		Run("down -14 6", "up", "wait 1", "down -14 6", "up", "wait 1", "down -14 6", "show");
+		Assert.Null(LevelManager.nextShot);
+		Assert.Contains("AmmoPopup: out of ammo!", lines);
+		Assert.DoesNotContain(lines, l => l.StartsWith("Exception"));
+	}
+
+	[Fact]
+	public void ShotBouncesOffTheGroundAndEndsAfterItsLastBounce()
+	{
+		StartLab1("3");
+		Run("down -6 -7", "up", "wait 0.25");
+		Assert.True(Shot().GetComponent<Rigidbody>().velocity.y > 0f);
+		Assert.NotNull(GameObject.Find("Ricochet(Clone)"));
+		Run("wait 2");
+		Assert.Equal(1, Count("projectile escaped!"));
+
+		// With one bounce allowed the ground ends the shot.
+		LevelManager.nextShot.maxBounceCount = 1;
+		Run("down -6 -7", "up", "wait 0.25");
+		Assert.Null(Shot());
+		Run("wait 2");
+		Assert.Equal(1, Count("projectile escaped!"));
+	}
+
+	[Fact]
+	public void ShotThroughTheZombieKillsIt()
+	{
+		StartLab1("3");
+		Run("down 3 -5", "up", "wait 0.6", "show");
+		Zombie z = (Zombie)Object.FindObjectOfType(typeof(Zombie));
+		Assert.True(z.dead);
+		Assert.False(z.zombieSkinned.activeSelf);
+		Assert.True(z.zombieRagdoll.gameObject.activeSelf);
+		Assert.Equal(1000, ScoreManager.score);
+		Assert.Contains("ScorePopup(Clone): 1000", lines);
+	}
+}
