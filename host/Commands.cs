@@ -51,7 +51,7 @@ namespace Host
 					Player.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));
 					Player.RunFrames(2);
 					break;
-				case "axis": Player.SetAxis(p[0], Number(p[1])); break;
+				case "axis": Player.SetAxis(arg.Substring(0, arg.LastIndexOf(' ')).Trim(), Number(p[p.Length - 1])); break; // names have spaces ("LStick X")
 				case "wait": Player.RunSeconds(Number(p[0])); break;
 				case "show": Show(); break;
 				case "list": List(); break;

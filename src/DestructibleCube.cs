@@ -267,7 +267,7 @@ public class DestructibleCube : LevelSaveable {
 
 		//mid, directly below line 1
 		if (GetRestrictedBounds(l1, cutter2, cutter3, cutter4, out tL, out tR, out bL, out bR)) {
-			dBlock = DestructionManager.CreateCube();
+			// Mended: this object is the remainder; a pooled cube taken here was never used.
 			int anchor = 0;
 			if(anchoredBottom) anchor = anchor | ANCHORBOTTOM;
 			if(anchoredLeft) anchor = anchor | ANCHORLEFT;
@@ -337,7 +337,7 @@ public class DestructibleCube : LevelSaveable {
 		
 		//mid, directly above line 1
 		if (GetRestrictedBounds(cutter1, l1, cutter3, cutter4, out tL, out tR, out bL, out bR)) {
-			dBlock = DestructionManager.CreateCube();
+			// Mended: this object is the remainder; a pooled cube taken here was never used.
 			int anchor = 0;
 			if(anchoredTop) anchor = anchor | ANCHORTOP;
 			if(anchoredLeft) anchor = anchor | ANCHORLEFT;
@@ -405,7 +405,7 @@ public class DestructibleCube : LevelSaveable {
 		
 		//mid, right of line 2
 		if (GetRestrictedBounds(l1, l2, l3, cutter4, out tL, out tR, out bL, out bR)) {
-			dBlock = DestructionManager.CreateCube();
+			// Mended: this object is the remainder; a pooled cube taken here was never used.
 			int anchor = 0;
 			if(anchoredTop) anchor = anchor | ANCHORTOP;
 			if(anchoredBottom) anchor = anchor | ANCHORBOTTOM;
@@ -472,7 +472,7 @@ public class DestructibleCube : LevelSaveable {
 		
 		//mid, left of line 2
 		if (GetRestrictedBounds(l1, l2, cutter3, l3, out tL, out tR, out bL, out bR)) {
-			dBlock = DestructionManager.CreateCube();
+			// Mended: this object is the remainder; a pooled cube taken here was never used.
 			int anchor = 0;
 			if(anchoredTop) anchor = anchor | ANCHORTOP;
 			if(anchoredBottom) anchor = anchor | ANCHORBOTTOM;

@@ -45,6 +45,10 @@ public static class LevelReader
 			LevelSaveable l = go.GetComponent<LevelSaveable>();
 			l.SetData( data );
 
+			// The character chosen in the menu ("Player": 0 female, 1 male) picks the weapons.
+			PlayerCharacter player = l as PlayerCharacter;
+			if ( player != null ) player.playerID = PlayerPrefs.GetInt( "Player" );
+
 			// A reload keeps the earlier bake, so the background and light layers it already
 			// holds are not made again (the bake removes them anyway).
 			if ( !fullLoad && ( go.layer == 30 || go.layer == 31 ) )

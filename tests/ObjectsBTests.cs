@@ -28,7 +28,7 @@ public class ObjectsBTests
 	{
 		Open(int.Parse(System.Environment.GetEnvironmentVariable("OBL") ?? "9"));
 		foreach (SteamPipe sp in Object.FindObjectsOfType(typeof(SteamPipe))) sp.gameObject.AddComponent<Spy>();
-		foreach (string c in (System.Environment.GetEnvironmentVariable("OBC") ?? "list").Split(';')) { Host.Commands.Run(c); foreach (SteamVent v in Object.FindObjectsOfType(typeof(SteamVent))) lines.Add("vent " + v.name + " " + v.on + " up " + v.transform.up); }
+		foreach (string c in (System.Environment.GetEnvironmentVariable("OBC") ?? "list").Split(';')) Host.Commands.Run(c);
 		for (int i = 0; i < int.Parse(System.Environment.GetEnvironmentVariable("OBN") ?? "0"); i++)
 		{
 			Player.Step();
