@@ -48,8 +48,13 @@ namespace Host
 				case "move": Pointer(AtWorld(p), true); break;
 				case "up": Pointer(pointer, false); break;
 				case "key":
-					Player.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true));
-					Player.RunFrames(2);
+					// Held for SECONDS when given (one frame by default), then released.
+					for (int i = 0, n = p.Length > 1 ? Math.Max(1, (int)Math.Ceiling(Number(p[1]) * 60f - 1e-3f)) : 1; i < n; i++)
+					{
+						Player.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), p[0], true));
+						Player.Step();
+					}
+					Player.Step();
 					break;
 				case "axis": Player.SetAxis(arg.Substring(0, arg.LastIndexOf(' ')).Trim(), Number(p[p.Length - 1])); break; // names have spaces ("LStick X")
 				case "wait": Player.RunSeconds(Number(p[0])); break;

@@ -21,8 +21,14 @@ namespace Host
 			cam.transform.position = new Vector3(0f, 0f, -10f);
 			Camera main = cam.AddComponent<Camera>();
 			main.orthographic = true;
+			main.orthographicSize = 10f; // the scene's size (3:2); LevelManager sets it by aspect
 			main.cullingMask = ~(1 << HudLayer);
 			cam.AddComponent<CameraShake>();
+			// The aim near an edge (24 px) scrolls the view up to 4 units sideways, 3 up.
+			ReticuleCameraScroll scroll = cam.AddComponent<ReticuleCameraScroll>();
+			scroll.scrollRate = 8f;
+			scroll.edgeDistance = new Vector2(24f, 24f);
+			scroll.maximumScrollDistance = new Vector2(4f, 3f);
 
 			// The controller cursor's camera (off without a joystick).
 			GameObject input = new GameObject("InputManager");

@@ -24,6 +24,10 @@ namespace Host
 			Camera loading = Make("LoadingCamera", null, 0, 0).AddComponent<Camera>();
 			loading.cullingMask = 0;
 			loading.gameObject.AddComponent<LoadingCamera>();
+			loading.gameObject.AddComponent<Filter8Bit>(); // the loading screen in 8-bit (a static camera no input goes through)
+			GameObject metro = Make("MetroResize", null, 0, 0); // the Windows resize cover: removes itself here
+			metro.AddComponent<Camera>().enabled = false;
+			metro.AddComponent<MetroResize>();
 			Make("AdServiceController", null, 0, 0).AddComponent<AdServiceController>();
 
 			menuGo = Make("Menu", root, 0, 0);
@@ -56,7 +60,11 @@ namespace Host
 			Button("Twitter", main, -400, -260, "twitter", "TwitterPressed");
 			Button("Facebook", main, -240, -260, "facebook", "FacebookPressed");
 			Button("Privacy", main, -80, -260, "privacy policy", null).AddComponent<PrivacyPolicyButton>();
-			Button("Exit", main, 400, 260, "exit", "ExitApplication");
+			Button("Exit", main, 400, 260, "exit", "ExitApplication").AddComponent<MoveForIpad>().iPadPosition = new Vector3(1.4f, 1f, -10f / 320f);
+			ParallaxContainer2D parallax = Make("MenuParallax", main, 0, 0, 50f).AddComponent<ParallaxContainer2D>();
+			parallax.root = root.GetComponent<UIRoot>();
+			parallax.mainCamera = cam;
+			parallax.children = new[] { Make("FarLayer", parallax.transform, 0, 0, 600f).transform, Make("NearLayer", parallax.transform, 0, 0, 200f).transform };
 			ScrollPanelCenter promo = Make("MoreGamesPanel", main, 120, -260).AddComponent<ScrollPanelCenter>();
 			GameObject more = Button("MoreGames", promo.transform, 0, 0, "more games", null);
 			more.AddComponent<MoreGamesButton>().centerOnChild = promo;
@@ -136,16 +144,18 @@ namespace Host
 				s.levelButton = LevelButtonTemplate(page.transform, unlocked, locked);
 			}
 			menu.levelSelectNavDot = Dots("LevelDots", levels, levelCenter);
+			SwitchableMaterial[] pageBacks = { new SwitchableMaterial { material = panel.backgroundMaterial }, new SwitchableMaterial { material = select.backgroundMaterial } };
+			menuGo.AddComponent<TextureSwitchAttachment>().textures = new[] { new SwitchableTexture { textureName = "MenuBackground", materials = pageBacks } };
 			Arrows(levels, levelCenter);
 			Button("Back", levels, -400, 280, "back", "BackFromLevelSelect");
 
-			// Controller: a cursor camera, and the hints shown while one is connected.
-			GameObject input = Make("InputManager", null, 100, 0, -10f, 31);
+			// Controller: a cursor camera on layer 27 (the level's background bake destroys layers 30, 31), and the hints shown while one is connected.
+			GameObject input = Make("InputManager", null, 100, 0, -10f, 27);
 			Camera cursorCam = input.AddComponent<Camera>();
 			cursorCam.orthographic = true;
-			cursorCam.cullingMask = 1 << 31;
+			cursorCam.cullingMask = 1 << 27;
 			cursorCam.depth = 5f;
-			input.AddComponent<InputManager>().cursor = Make("Cursor", input.transform, 0, 0, 0f, 31).transform;
+			input.AddComponent<InputManager>().cursor = Make("Cursor", input.transform, 0, 0, 0f, 27).transform;
 			CursorManager cursor = Make("CursorManager", null, 0, 0).AddComponent<CursorManager>();
 			cursor.mainCamera = cam;
 			cursor.buttons = new[] { hints };

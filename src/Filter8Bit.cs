@@ -31,5 +31,7 @@ public class Filter8Bit : MonoBehaviour
 	
 	void OnRenderImage (RenderTexture source, RenderTexture target)
 	{
+		// Filled: the render camera's low, point-filtered image goes up to the screen (empty before).
+		if (_target) Graphics.Blit(_target, target);
 	}
 }

@@ -41,6 +41,8 @@ public class GRFlurry : MonoBehaviour
 		if(firstRun)
 		{
 			LogEvent(FIRST_RUN, false);
+			// Mended gap: GA_User.NewUser ("at first runtime of the game") had no caller.
+			new GA_User().NewUser(GA_User.Gender.Unknown, null, null, null, null, "Android", SystemInfo.deviceModel, null, null, null);
 			PlayerPrefs.SetInt(FIRST_RUN, 1);
 		}
 	}

@@ -1028,9 +1028,10 @@ public class InGameMenu : MonoBehaviour
 		if (!ReloadLevel(true))
 		{
 			ToggleInGameUI(true);
+			// Only without the airstrike prompt: a retry that opened it stays paused behind it.
+			Time.timeScale						= 1.0f;
 		}
 
-		Time.timeScale						= 1.0f;
 		// This reload path needs a non-null current. RetryButtonPressed only routes here with one.
 		current.gameObject.SetActive(false);
 

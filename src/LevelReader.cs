@@ -61,7 +61,13 @@ public static class LevelReader
 			levelObjects[ l.ID ] = l;
 		}
 
-		if ( LightingManager.instance ) LightingManager.instance.StartCoroutine( BakeBackground() );
+		// Sloped platforms' mesh colliders merge into one seamless collider once all exist (nothing called it).
+		Platform.GenerateCompositeCollision();
+		if ( !LightingManager.instance ) return;
+		// The level's weather (Weather/<name>, or none), set on each load: the bake clones it, and a retry has
+		// already destroyed the clone the last bake made.
+		LightingManager.instance.weatherEffect = level.ContainsKey( "weather" ) ? Resources.Load<WeatherEffect>( "Weather/" + level[ "weather" ] ) : null;
+		LightingManager.instance.StartCoroutine( BakeBackground() );
 	}
 
 	// Level objects by the bare name their GetSaveData wrote.

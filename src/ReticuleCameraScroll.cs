@@ -33,7 +33,17 @@ public class ReticuleCameraScroll : MonoBehaviour
 	
 	private void Update ()
 	{
-
+		// Filled (empty before): while aiming, a point within edgeDistance (pixels) of an allowed edge moves the view
+		// that way, up to maximumScrollDistance at the edge; an axis not scrolled goes back to its start.
+		Vector2 p = InputManager.clickPosition;
+		bool aiming = Input.GetMouseButton(0) || InputManager.usingController;
+		float x = !aiming ? 0 : scrollLeft && p.x < edgeDistance.x ? p.x - edgeDistance.x : scrollRight && p.x > Screen.width - edgeDistance.x ? p.x - Screen.width + edgeDistance.x : 0;
+		float y = !aiming ? 0 : scrollDown && p.y < edgeDistance.y ? p.y - edgeDistance.y : scrollUp && p.y > Screen.height - edgeDistance.y ? p.y - Screen.height + edgeDistance.y : 0;
+		Vector3 pos = myTransform.position;
+		if (x != 0) pos.x = Mathf.MoveTowards(pos.x, initialPosition.x + x * scaleFactor.x, scrollRate * Time.deltaTime);
+		if (y != 0) pos.y = Mathf.MoveTowards(pos.y, initialPosition.y + y * scaleFactor.y, scrollRate * Time.deltaTime);
+		myTransform.position = pos;
+		CenterView(x == 0, y == 0);
 	}
 	
 	private void CenterView (bool xAxis = true, bool yAxis = true)

@@ -22,7 +22,8 @@ public class WE_Dust : WeatherEffect {
 
             // Only the direction flips, so glow may overshoot a bound by one frame's step.
             if(glow > maxGlow || glow < minGlow) {
-                fadeRate = -fadeRate;
+                // Mended: flipped the sign every frame while still outside (a pause there kept it outside).
+                fadeRate = glow > maxGlow ? -Mathf.Abs(fadeRate) : Mathf.Abs(fadeRate);
             }
 
             if(Time.time > nextNoiseTime) {

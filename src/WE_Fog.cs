@@ -17,7 +17,8 @@ public class WE_Fog : WeatherEffect {
 
             // Without clamping, glow can pass a bound by up to one frame's fadeRate step.
             if(glow > maxGlow || glow < minGlow) {
-                fadeRate = -fadeRate;
+                // Mended: flipped the sign every frame while still outside (a pause there kept it outside).
+                fadeRate = glow > maxGlow ? -Mathf.Abs(fadeRate) : Mathf.Abs(fadeRate);
             }
 
             Shader.SetGlobalVector( "_bg_Light_Values", new Vector4(1, 1, 1, glow) );

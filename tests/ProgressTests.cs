@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -78,44 +79,35 @@ public class ProgressTests
 	}
 
 	[Fact]
-	public void PanelListsEveryAchievementWithItsState()
+	public void LevelWinPopsTheAchievementAndThePanelListsItAcrossRestart()
 	{
-		Restart();
-		ProgressKeeper.zombiesKilled = 50;
-		bool level, theme;
-		ProgressKeeper.CompleteLevel(1, 0, out level, out theme);
-		// The panel as a scene wires it: a grid, an inactive entry template with icons, labels and bar.
-		GameObject entry = new GameObject("Entry");
-		entry.SetActive(false);
-		AchievementDisplay d = entry.AddComponent<AchievementDisplay>();
-		d.incompleteIcon = Child(entry, "Open");
-		d.completeIcon = Child(entry, "Done");
-		d.progressBar = Child(entry, "Bar");
-		d.progressBarBackground = Child(entry, "BarBack");
-		d.nameLabel = Child(entry, "Name").AddComponent<UILabel>();
-		d.descriptionLabel = Child(entry, "Text").AddComponent<UILabel>();
-		AchievementPanel panel = new GameObject("Panel").AddComponent<AchievementPanel>();
-		panel.achievementGrid = Child(panel.gameObject, "Grid").AddComponent<UIGrid>();
-		panel.achievement = d;
-		Player.RunFrames(2);
-
-		Transform grid = panel.achievementGrid.transform;
-		Assert.Equal(ProgressKeeper.achievements.Length, grid.childCount);
-		AchievementDisplay first = grid.GetChild(0).GetComponent<AchievementDisplay>(), second = grid.GetChild(1).GetComponent<AchievementDisplay>();
-		Assert.Equal("first blood", first.nameLabel.text);
-		Assert.Equal("killed a zombie", first.descriptionLabel.text);
-		Assert.True(first.completeIcon.activeSelf);
-		Assert.Equal("kill 100 zombies", second.descriptionLabel.text);
-		Assert.Equal(0.5f, second.progressBar.transform.localScale.x);
-		Assert.True(second.incompleteIcon.activeInHierarchy);
-		Assert.NotEqual(grid.GetChild(0).localPosition, grid.GetChild(1).localPosition);
-		Assert.DoesNotContain(lines, l => l.StartsWith("Exception"));
+		Host.Commands.Start();
+		Run("tap Play", "wait 1", "tap ThemeLab", "wait 1", "tap 1", "wait 3", "down 3 -5", "up", "wait 8", "show");
+		Assert.Contains("AchievementTitle: 'FIRST BLOOD'", lines);
+		Assert.Contains("AchievementText: KILLED A ZOMBIE", lines);
+		Run("tap AchievementPopup", "wait 1", "show", "tap AchievementPopup", "wait 1", "tap Exit", "wait 2", "key Escape", "wait 1", "key Escape", "wait 1");
+		Assert.Contains("AchievementTitle: 'PERFECT START'", lines);
+		for (int run = 0; run < 2; run++)
+		{
+			lines.Clear();
+			Run("tap Achievements", "wait 1", "show");
+			Assert.Equal(1, lines.Count(l => l == "Complete: [x]"));
+			Assert.Contains("Description: killed a zombie", lines);
+			Assert.Contains("Description: kill 100 zombies", lines);
+			Transform grid = ((AchievementPanel)Object.FindObjectOfType(typeof(AchievementPanel))).achievementGrid.transform;
+			Assert.Equal(ProgressKeeper.achievements.Length, grid.childCount);
+			Assert.True(grid.GetChild(11).GetComponent<AchievementDisplay>().completeIcon.activeSelf);
+			Assert.Equal(0.01f, grid.GetChild(1).GetComponent<AchievementDisplay>().progressBar.transform.localScale.x);
+			Player.Reset(dir);
+			Player.Output = lines.Add;
+			Host.Commands.Start();
+			Run("wait 0.1");
+		}
 	}
 
-	static GameObject Child(GameObject parent, string name)
+	void Run(params string[] commands)
 	{
-		GameObject g = new GameObject(name);
-		g.transform.parent = parent.transform;
-		return g;
+		foreach (string c in commands) Host.Commands.Run(c);
+		Assert.DoesNotContain(lines, l => l.StartsWith("Exception"));
 	}
 }

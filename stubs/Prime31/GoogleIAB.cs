@@ -28,24 +28,15 @@ public static class GoogleIABManager
 	public static Action<string> consumePurchaseFailedEvent;
 }
 
-// Billing is there and lists the products asked for, but a purchase fails as unpaid unless a test has called TestGrantNextPurchase.
+// Billing is there and lists the products asked for; no purchase is ever paid.
 public static class GoogleIAB
 {
-	static bool grantNext;
-	static List<GooglePurchase> owned = new List<GooglePurchase>();
-
-	// Test hook (never called by the game or the host): the next purchase succeeds.
-	public static void TestGrantNextPurchase()
-	{
-		grantNext = true;
-	}
-
 	public static void init(string publicKey)
 	{
 		GoogleIABManager.billingSupportedEvent?.Invoke();
 	}
 
-	// Answers with the products asked for (no price) and the purchases not yet consumed.
+	// Answers with the products asked for (no price) and no purchases.
 	public static void queryInventory(string[] skus)
 	{
 		List<GoogleSkuInfo> infos = new List<GoogleSkuInfo>();
@@ -53,33 +44,17 @@ public static class GoogleIAB
 		{
 			infos.Add(new GoogleSkuInfo { productId = s, title = s, description = s, price = "-" });
 		}
-		GoogleIABManager.queryInventorySucceededEvent?.Invoke(new List<GooglePurchase>(owned), infos);
+		GoogleIABManager.queryInventorySucceededEvent?.Invoke(new List<GooglePurchase>(), infos);
 	}
 
 	public static void purchaseProduct(string sku, string developerPayload)
 	{
-		bool paid = grantNext;
-		grantNext = false;
-		Player.Print("Purchase asked: " + sku + (paid ? " (granted by test)" : " (not paid)"));
-		if (!paid)
-		{
-			GoogleIABManager.purchaseFailedEvent?.Invoke("not paid");
-			return;
-		}
-		GooglePurchase p = new GooglePurchase { productId = sku, purchaseState = GooglePurchase.GooglePurchaseState.Purchased };
-		owned.Add(p);
-		GoogleIABManager.purchaseSucceededEvent?.Invoke(p);
+		Player.Print("Purchase asked: " + sku + " (not paid)");
+		GoogleIABManager.purchaseFailedEvent?.Invoke("not paid");
 	}
 
 	public static void consumeProduct(string sku)
 	{
-		GooglePurchase p = owned.Find(o => o.productId == sku);
-		if (p == null)
-		{
-			GoogleIABManager.consumePurchaseFailedEvent?.Invoke("not owned: " + sku);
-			return;
-		}
-		owned.Remove(p);
-		GoogleIABManager.consumePurchaseSucceededEvent?.Invoke(p);
+		GoogleIABManager.consumePurchaseFailedEvent?.Invoke("not owned: " + sku);
 	}
 }

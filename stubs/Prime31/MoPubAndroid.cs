@@ -35,15 +35,19 @@ public static class MoPubAndroid
 		bannerShown = banner != null && !shouldHide;
 	}
 
+	// No ad unit id (none set for the placement): nothing loads.
 	public static void requestInterstitalAd(string adUnitId)
 	{
-		interstitial = adUnitId;
-		MoPubAndroidManager.onInterstitialLoadedEvent?.Invoke();
+		interstitial = string.IsNullOrEmpty(adUnitId) ? null : adUnitId;
+		(interstitial == null ? MoPubAndroidManager.onInterstitialFailedEvent : MoPubAndroidManager.onInterstitialLoadedEvent)?.Invoke();
 	}
 
+	// Shows the loaded interstitial once; nothing when none is loaded.
 	public static void showInterstitalAd()
 	{
+		if (interstitial == null) return;
 		Player.Print("Ad shown: MoPub interstitial " + interstitial);
+		interstitial = null;
 		MoPubAndroidManager.onInterstitialShownEvent?.Invoke();
 		MoPubAndroidManager.onInterstitialDismissedEvent?.Invoke();
 	}

@@ -3,8 +3,11 @@ namespace UnityEngine
 {
 	public static class Graphics
 	{
-		public static void Blit(Texture source, RenderTexture dest) { }
-		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1) { }
+		// The last blit's source and target (null: the screen), kept for reading back.
+		public static Texture blitSource;
+		public static RenderTexture blitTarget;
+		public static void Blit(Texture source, RenderTexture dest) { blitSource = source; blitTarget = dest; }
+		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1) { Blit(source, dest); }
 		public static void BlitMultiTap(Texture source, RenderTexture dest, Material mat, params Vector2[] offsets) { }
 	}
 

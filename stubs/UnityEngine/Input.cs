@@ -65,8 +65,10 @@ namespace UnityEngine
 			s_KeyDown.Clear();
 			s_KeyUp.Clear();
 			foreach (KeyCode k in s_Held) if (!s_Pending.Contains(k)) s_KeyUp.Add(k);
+			// Pressed again the next frame, a key stays held (no second down).
+			foreach (KeyCode k in s_Pending) if (!s_Held.Contains(k)) s_KeyDown.Add(k);
 			s_Held.Clear();
-			foreach (KeyCode k in s_Pending) { s_KeyDown.Add(k); s_Held.Add(k); }
+			s_Held.UnionWith(s_Pending);
 			s_Pending.Clear();
 		}
 	}

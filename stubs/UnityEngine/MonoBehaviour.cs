@@ -76,7 +76,7 @@ namespace UnityEngine
 			return false;
 		}
 
-		void Run(MethodInfo m, object[] args)
+		internal void Run(MethodInfo m, object[] args)
 		{
 			object result;
 			try { result = m.Invoke(this, args); }

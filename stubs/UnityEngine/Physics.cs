@@ -155,7 +155,8 @@ namespace UnityEngine
 			}
 			if (!b.gameObject.activeInHierarchy) return;
 			joined.Add(Key(a, b));
-			if (Dynamic(b))
+			bool pivot = Dynamic(b) && (b.constraints & RigidbodyConstraints.FreezePosition) == RigidbodyConstraints.FreezePosition;
+			if (Dynamic(b) && !pivot)
 			{
 				Vector3 v = Dynamic(a) ? (a.velocity * a.mass + b.velocity * b.mass) / Mathf.Max(a.mass + b.mass, 1e-6f) : Vector3.zero;
 				a.velocity = Dynamic(a) ? v : a.velocity;
@@ -165,9 +166,12 @@ namespace UnityEngine
 			}
 			else if (Dynamic(a))
 			{
+				// A body held in place turns about itself under the weight and push of what hangs on it (a cage on its chain).
+				Vector3 r = a.position - b.position;
+				if (pivot) { b.angularVelocity += Vector3.Cross(r, a.velocity - Vector3.Cross(b.angularVelocity, r)) * (a.mass / (b.mass + a.mass * r.sqrMagnitude)); b.Constrain(); }
 				a.rotation = b.rotation * Quaternion.Inverse(j.relRot);
 				a.position = b.position - a.rotation * j.offset;
-				a.velocity = Vector3.zero;
+				a.velocity = pivot ? Vector3.Cross(b.angularVelocity, a.position - b.position) : Vector3.zero;
 			}
 		}
 

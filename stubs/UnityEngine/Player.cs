@@ -72,6 +72,14 @@ namespace UnityEngine
 			MonoBehaviour.RunInvokes();
 			Coroutine.Resume(0);
 			MonoBehaviour.RunPhase("LateUpdate");
+			// Rendering: each enabled camera's image effects get its frame and its target (null: the screen).
+			foreach (Camera c in Camera.allCameras)
+			{
+				RenderTexture frame = RenderTexture.GetTemporary(c.pixelWidth, c.pixelHeight, 24);
+				foreach (MonoBehaviour b in c.GetComponents<MonoBehaviour>())
+					foreach (MethodInfo m in Messages.Find(b.GetType(), "OnRenderImage")) if (b.m_Live) b.Run(m, new object[] { frame, c.targetTexture });
+				RenderTexture.ReleaseTemporary(frame);
+			}
 			Coroutine.Resume(2);
 			foreach (KeyValuePair<Object, double> d in s_Destroy.ToArray())
 				if (Time.s_Time >= d.Value - 1e-6)

@@ -3,6 +3,7 @@ namespace UnityEngine
 {
 	public static class SystemInfo
 	{
-		public static string deviceModel { get { return "Headless Player"; } }
+		// Settable so a test can be one of the game's low-end devices.
+		public static string deviceModel { get; set; } = "Headless Player";
 	}
 }

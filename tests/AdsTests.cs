@@ -1,0 +1,167 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DrameDor;
+using Host;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class AdsTests
+{
+	readonly string dir = Directory.CreateTempSubdirectory().FullName;
+	readonly List<string> lines = new List<string>();
+	static readonly string[] PlayLab1 = { "tap Play", "wait 1", "tap ThemeLab", "wait 1", "tap 1", "wait 3" };
+	static readonly string[] WinLab1 = { "down 3 -5", "up", "wait 6" };
+	int configs;
+
+	// A start of the host on the save folder; url replaces the shipped config download (a file the test wrote, or a missing one).
+	void Start(string url = null)
+	{
+		Player.Reset(dir);
+		Player.Output = lines.Add;
+		if (url != null)
+		{
+			Resources.Load<AdServiceSettings>("AdServiceSettings").configAndroidUrl = url;
+		}
+		Commands.Start();
+		Run("wait 0.1");
+	}
+
+	void Run(params string[] commands)
+	{
+		foreach (string c in commands) Commands.Run(c);
+		Assert.DoesNotContain(lines, l => l.StartsWith("Exception"));
+	}
+
+	// A config to download (a new version each time), its interstitial groups given, the rest as shipped.
+	string Config(string interstitial, string placement = "\"startup\": 1")
+	{
+		string file = Path.Combine(dir, "config" + ++configs + ".txt");
+		File.WriteAllText(file, "{ \"version\": \"t" + configs + "\", \"interstitial\": [" + interstitial + "], \"incentive\": [{ \"country\": [\"ALL\"], \"networks\": { \"chartboost\": 1 } }], \"placement\": {" + placement + "} }");
+		return "file://" + file;
+	}
+
+	string Missing { get { return "file://" + Path.Combine(dir, "missing.txt"); } }
+	static string Saved { get { return new FileHelper("drameDorConfig").Load(null); } }
+	int Count(string line) { return lines.Count(l => l.StartsWith(line)); }
+
+	[Fact]
+	public void AdsShowAtStartOnTheMenuAndOnReturnFromALevel()
+	{
+		Start();
+		File.WriteAllLines("/tmp/ads-dbg.txt", lines);
+		Assert.Equal(1, Count("Ad shown: MoPub banner"));
+		Assert.Contains("Ad shown: Chartboost interstitial startup", lines);
+		Assert.Contains("\"version\":\"2\"", Saved);
+		// The banner hides in play and comes back on the pause screen.
+		Run(PlayLab1);
+		Run("tap Pause", "wait 1");
+		Assert.Equal(2, Count("Ad shown: MoPub banner"));
+		Run("tap Exit", "wait 3");
+		Assert.Equal("Ad shown: Chartboost interstitial mainmenu", lines.Last());
+	}
+
+	[Fact]
+	public void ConfigComesFromTheDownloadTheSavedCopyOrTheBundledFallback()
+	{
+		// No download, no saved copy: the bundled config, which switches the start-up ad off.
+		Start(Missing);
+		Assert.Contains(lines, l => l.StartsWith("Couldn't open file"));
+		Assert.Equal(0, Count("Ad shown: Chartboost interstitial"));
+		Assert.False(AdService.HasInterstitial("startup"));
+		Assert.True(AdService.HasInterstitial("mainmenu"));
+		Assert.Contains("\"version\":\"1\"", Saved);
+		// The download replaces it, then stays in use when the next download fails.
+		lines.Clear();
+		Start();
+		Assert.Contains("Ad shown: Chartboost interstitial startup", lines);
+		Assert.Contains("\"version\":\"2\"", Saved);
+		lines.Clear();
+		Start(Missing);
+		Assert.Contains(lines, l => l.StartsWith("Couldn't open file"));
+		Assert.Contains("Ad shown: Chartboost interstitial startup", lines);
+	}
+
+	[Fact]
+	public void NetworksAreOrderedByWeightForTheCountryGroup()
+	{
+		int first = 0;
+		for (int i = 0; i < 400; i++)
+		{
+			AdServiceNetworkList list = new AdServiceNetworkList();
+			list.AddRawNetwork("mopub", 3);
+			list.AddRawNetwork("chartboost", 1);
+			list.CalculateNetworkOrder();
+			first += list.GetNetworkList()[0] == "mopub" ? 1 : 0;
+		}
+		Assert.InRange(first, 240, 360);
+		// The device's country (US) picks its group, others fall back to "ALL".
+		string all = "{ \"country\": [\"ALL\"], \"networks\": { \"chartboost\": 1 } }";
+		Start(Config("{ \"country\": [\"CA\", \"US\"], \"networks\": { \"flurry\": 1 } }, " + all));
+		Assert.Contains("Ad shown: Flurry interstitial startup", lines);
+		lines.Clear();
+		Start(Config("{ \"country\": [\"GB\"], \"networks\": { \"flurry\": 1 } }, " + all));
+		Assert.Contains("Ad shown: Chartboost interstitial startup", lines);
+	}
+
+	[Fact]
+	public void ANetworkThatFailsToCacheHandsOnToTheNext()
+	{
+		// MoPub has no ad unit id for the placement: nothing loads.
+		Start(Config("{ \"country\": [\"ALL\"], \"networks\": { \"mopub\": 1, \"chartboost\": 0 } }"));
+		Assert.Contains("\"interstitial\":[\"mopub\",\"chartboost\"]", Saved);
+		Assert.Contains("Ad shown: Chartboost interstitial startup", lines);
+		lines.Clear();
+		Start(Config("{ \"country\": [\"ALL\"], \"networks\": { \"mopub\": 1 } }"));
+		Assert.Equal(0, Count("Ad shown: ") - Count("Ad shown: MoPub banner"));
+	}
+
+	[Fact]
+	public void InGameAdShowsOnNextLevelAfterThreeRequestsAndTwoMinutes()
+	{
+		// Lab 1 won, Next (one request), then out through the pause menu, three times in under two minutes.
+		string[] round = { "down 3 -5", "up", "wait 6", "tap Next", "wait 3", "tap Pause", "wait 1", "tap Exit", "wait 3", "tap 1", "wait 3" };
+		Start();
+		Run(PlayLab1);
+		Run(round.Concat(round).Concat(round).ToArray());
+		Assert.Equal(3, Count("Ad shown: Chartboost interstitial mainmenu"));
+		Assert.Equal(0, Count("Ad shown: Chartboost interstitial ingame"));
+		// The fourth ends past 120 s: the ad is cached on the complete screen (with its banner) and shown on Next.
+		lines.Clear();
+		Run("wait 80", "down 3 -5", "up", "wait 6");
+		Assert.Equal(1, Count("Ad shown: MoPub banner"));
+		Run("tap Next", "wait 1");
+		Assert.Equal(1, Count("Ad shown: Chartboost interstitial ingame"));
+	}
+
+	[Fact]
+	public void AnalyticsLogFirstRunStoreCharacterAndGamePlayed()
+	{
+		Start();
+		Assert.Equal(1, Count("Flurry: firstRun"));
+		Assert.Contains("GameAnalytics: GA_User {device=" + SystemInfo.deviceModel + ", platform=Android}", lines);
+		Run("tap Store", "wait 1", "tap StoreBack", "wait 1", "tap Character", "wait 1");
+		Assert.Contains("Flurry: storeVisited {currentTheme=-1, currentLevel=-1, attempts=0}", lines);
+		Run(PlayLab1);
+		Assert.Contains("Flurry: characterSwitched {character=1}", lines);
+		Run(WinLab1);
+		Assert.Contains("Flurry: gamePlayed {theme=1, level=0, completed=True, score=7000, stars=3, zombiesKilled=1, zombiesInLevel=1, character=1, airstrike=False, attempts=0}", lines);
+		lines.Clear();
+		Start();
+		Assert.Equal(0, Count("Flurry: firstRun") + Count("GameAnalytics"));
+	}
+
+	[Fact]
+	public void NewUserQueuesOnlyTheFieldsGiven()
+	{
+		new GA_User().NewUser(GA_User.Gender.Unknown, null, null);
+		Assert.Empty(GA_Queue.Items);
+		new GA_User().NewUser(GA_User.Gender.Female, 0, 0);
+		Hashtable user = GA_Queue.Items.Single().Parameters;
+		Assert.Equal(2, user.Count);
+		Assert.Equal('F', user["gender"]);
+		Assert.Equal("0", user["friend_count"]);
+	}
+}

@@ -1,0 +1,85 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class ControllerTests
+{
+	readonly List<string> lines = new List<string>();
+
+	public ControllerTests()
+	{
+		Player.Reset(Directory.CreateTempSubdirectory().FullName);
+		Player.Output = lines.Add;
+		Player.SetJoystick(true);
+		Commands.Start();
+	}
+
+	void Run(params string[] commands)
+	{
+		foreach (string c in commands) Commands.Run(c);
+		Assert.DoesNotContain(lines, l => l.StartsWith("Exception"));
+	}
+
+	// The stick moves the cursor 1.5 screens a second.
+	void Stick(float x, float y, string seconds)
+	{
+		Run("axis LStick X " + x, "axis LStick Y " + y, "wait " + seconds, "axis LStick X 0", "axis LStick Y 0");
+	}
+
+	[Fact]
+	public void JoystickPlaysLevelOneFromTheMenu()
+	{
+		MainMenu menu = (MainMenu)Object.FindObjectOfType(typeof(MainMenu));
+		Stick(0, 1, "0.05");
+		Run("key JoystickButton0", "wait 1", "key JoystickButton7 0.2", "wait 1", "key JoystickButton0", "wait 1");
+		Assert.Equal(1, menu.themePanel.selectedIndex);
+		Assert.Equal(0, menu.levelSelectPanel.selectedIndex);
+		Assert.Equal(640f, menu.movementController.transform.localPosition.y, 1);
+		Run("key JoystickButton6 0.2", "wait 1", "key JoystickButton0", "wait 1");
+		Assert.Equal(1280f, menu.movementController.transform.localPosition.y, 1);
+		Stick(-1, 1, "0.1");
+		Stick(-1, 0, "0.15");
+		Run("key JoystickButton0", "wait 3", "key JoystickButton1");
+		Assert.Equal("Lab_01", StaticData.currentLevelName);
+		Assert.True(InGameMenu.instance.pauseMenu.activeSelf);
+		Run("wait 1", "key JoystickButton1", "wait 1", "key JoystickButton3", "wait 3");
+		Assert.False(InGameMenu.instance.pauseMenu.activeSelf);
+		Assert.Contains(lines, l => l.StartsWith("Flurry: gamePlayed") && l.Contains("completed=False"));
+		Stick(1, 1, "0.03");
+		Stick(1, 0, "0.03");
+		Run("axis RT 1", "wait 0.1", "axis RT 0", "wait 3");
+		Assert.True(LevelManager.winner);
+	}
+
+	// A button: STARTED the frame it goes down, HELD while down, ENDED the frame it comes up.
+	[Fact]
+	public void ButtonGivesStartedHeldEnded()
+	{
+		List<CommandState> seen = new List<CommandState>();
+		for (int i = 0; i < 4; i++)
+		{
+			if (i < 2) Player.PressKey(KeyCode.JoystickButton3);
+			Player.Step();
+			seen.Add(InputManager.GetCommandState(Command.RESTART));
+		}
+		Assert.Equal(new[] { CommandState.STARTED, CommandState.HELD, CommandState.ENDED, CommandState.NONE }, seen);
+	}
+
+	// A trigger starts past 0.25 and holds until it drops to 0.1.
+	[Fact]
+	public void TriggerStartsPastAQuarterAndEndsBelowATenth()
+	{
+		List<CommandState> seen = new List<CommandState>();
+		foreach (float v in new[] { 0.2f, 0.3f, 0.15f, 0.05f, 0f })
+		{
+			Player.SetAxis("RT", v);
+			Player.Step();
+			seen.Add(InputManager.GetCommandState(Command.FIRE));
+		}
+		Assert.Equal(new[] { CommandState.NONE, CommandState.STARTED, CommandState.HELD, CommandState.ENDED, CommandState.NONE }, seen);
+	}
+}
