@@ -82,4 +82,19 @@ public class ControllerTests
 		}
 		Assert.Equal(new[] { CommandState.NONE, CommandState.STARTED, CommandState.HELD, CommandState.ENDED, CommandState.NONE }, seen);
 	}
+
+	// The HUD's buttons take the cursor and FIRE too (ButtonMessages): Resume, then the airstrike prompt's Yes.
+	[Fact]
+	public void CursorPressesTheHudButtons()
+	{
+		Run("tap Play", "wait 1", "tap ThemeLab", "wait 1", "tap 1", "wait 4", "key JoystickButton1", "wait 1");
+		Stick(0, 1, "0.15");
+		Run("key JoystickButton0", "wait 1");
+		Assert.False(InGameMenu.instance.pauseMenu.activeSelf);
+		Run("key JoystickButton4", "wait 1");
+		Stick(-1, -1, "0.05");
+		Run("key JoystickButton0", "wait 12");
+		Assert.Equal(0, ProgressKeeper.airstrikes);
+		Assert.Equal(1, ProgressKeeper.CurrentLevelStars());
+	}
 }

@@ -11,6 +11,11 @@ namespace UnityEngine
 		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Player.Print("Error: " + message); }
 		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogException(Exception exception) { Player.Print("Exception: " + exception); }
+		// One line: the type, the message and the innermost frame.
+		public static void LogException(Exception exception)
+		{
+			string at = exception.StackTrace == null ? "" : " " + exception.StackTrace.Split('\n')[0].Trim();
+			Player.Print("Exception: " + exception.GetType().Name + ": " + exception.Message + at);
+		}
 	}
 }
