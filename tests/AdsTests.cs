@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using DrameDor;
@@ -7,11 +6,8 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-[Collection("Engine")]
-public class AdsTests
+public class AdsTests : EngineTest
 {
-	readonly string dir = Directory.CreateTempSubdirectory().FullName;
-	readonly List<string> lines = new List<string>();
 	static readonly string[] PlayLab1 = { "tap Play", "wait 1", "tap ThemeLab", "wait 1", "tap 1", "wait 3" };
 	static readonly string[] WinLab1 = { "down 3 -5", "up", "wait 6" };
 	int configs;
@@ -27,12 +23,6 @@ public class AdsTests
 		}
 		Commands.Start();
 		Run("wait 0.1");
-	}
-
-	void Run(params string[] commands)
-	{
-		foreach (string c in commands) Commands.Run(c);
-		Assert.DoesNotContain(lines, l => l.StartsWith("Exception"));
 	}
 
 	// A config to download (a new version each time), its interstitial groups given, the rest as shipped.

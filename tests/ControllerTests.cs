@@ -1,27 +1,15 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
 
-[Collection("Engine")]
-public class ControllerTests
+public class ControllerTests : EngineTest
 {
-	readonly List<string> lines = new List<string>();
-
 	public ControllerTests()
 	{
-		Player.Reset(Directory.CreateTempSubdirectory().FullName);
-		Player.Output = lines.Add;
 		Player.SetJoystick(true);
 		Commands.Start();
-	}
-
-	void Run(params string[] commands)
-	{
-		foreach (string c in commands) Commands.Run(c);
-		Assert.DoesNotContain(lines, l => l.StartsWith("Exception"));
 	}
 
 	// The stick moves the cursor 1.5 screens a second.

@@ -1,19 +1,8 @@
-using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
-[Collection("Engine")]
-public class HostTests
+public class HostTests : EngineTest
 {
-	readonly List<string> lines = new List<string>();
-
-	public HostTests()
-	{
-		Player.Reset(Directory.CreateTempSubdirectory().FullName);
-		Player.Output = lines.Add;
-	}
-
 	[Fact]
 	public void StartsOnTheMenuAndAnswersCommands()
 	{

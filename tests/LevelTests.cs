@@ -1,21 +1,11 @@
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-[Collection("Engine")]
-public class LevelTests
+public class LevelTests : EngineTest
 {
-	readonly List<string> lines = new List<string>();
-
-	public LevelTests()
-	{
-		Player.Reset(Directory.CreateTempSubdirectory().FullName);
-		Player.Output = lines.Add;
-	}
-
-	void Run(params string[] commands)
+	// Without the base's check for exceptions.
+	new void Run(params string[] commands)
 	{
 		foreach (string c in commands) Host.Commands.Run(c);
 	}

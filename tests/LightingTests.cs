@@ -4,18 +4,10 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-[Collection("Engine")]
-public class LightingTests
+public class LightingTests : EngineTest
 {
-	readonly List<string> lines = new List<string>();
-
-	public LightingTests()
-	{
-		Player.Reset(Directory.CreateTempSubdirectory().FullName);
-		Player.Output = lines.Add;
-	}
-
-	void Run(params string[] commands)
+	// Without the base's check for exceptions.
+	new void Run(params string[] commands)
 	{
 		foreach (string c in commands) Host.Commands.Run(c);
 	}

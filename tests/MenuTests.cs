@@ -1,16 +1,10 @@
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
 
-[Collection("Engine")]
-public class MenuTests
+public class MenuTests : EngineTest
 {
-	readonly string dir = Directory.CreateTempSubdirectory().FullName;
-	readonly List<string> lines = new List<string>();
-
 	public MenuTests()
 	{
 		Start();
@@ -26,7 +20,7 @@ public class MenuTests
 		Commands.Run("wait 0.02");
 	}
 
-	bool Run(params string[] commands)
+	new bool Run(params string[] commands)
 	{
 		lines.Clear();
 		bool go = true;

@@ -1,19 +1,9 @@
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
-[Collection("Engine")]
-public class ObjectsBTests : System.IDisposable
+public class ObjectsBTests : EngineTest, System.IDisposable
 {
-	readonly List<string> lines = new List<string>();
-
-	public ObjectsBTests()
-	{
-		Player.Reset(Directory.CreateTempSubdirectory().FullName);
-		Player.Output = lines.Add;
-	}
-
 	// A run that prints an exception is broken.
 	public void Dispose()
 	{
@@ -29,7 +19,8 @@ public class ObjectsBTests : System.IDisposable
 		Run("wait 2");
 	}
 
-	void Run(params string[] commands)
+	// Without the base's check for exceptions.
+	new void Run(params string[] commands)
 	{
 		foreach (string c in commands) Host.Commands.Run(c);
 	}

@@ -1,21 +1,11 @@
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-[Collection("Engine")]
-public class ObjectsTests
+public class ObjectsTests : EngineTest
 {
-	readonly List<string> lines = new List<string>();
-
-	public ObjectsTests()
-	{
-		Player.Reset(Directory.CreateTempSubdirectory().FullName);
-		Player.Output = lines.Add;
-	}
-
 	// Opens Lab_NN as its level button does, past the start screen.
 	void Open(int level)
 	{
@@ -25,7 +15,8 @@ public class ObjectsTests
 		Run("wait 3");
 	}
 
-	void Run(params string[] commands)
+	// Without the base's check for exceptions.
+	new void Run(params string[] commands)
 	{
 		foreach (string c in commands) Host.Commands.Run(c);
 	}

@@ -1,27 +1,13 @@
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
 
-[Collection("Engine")]
-public class PlayLoopTests
+public class PlayLoopTests : EngineTest
 {
-	readonly string dir = Directory.CreateTempSubdirectory().FullName;
-	readonly List<string> lines = new List<string>();
-
 	public PlayLoopTests()
 	{
-		Player.Reset(dir);
-		Player.Output = lines.Add;
 		Commands.Start();
-	}
-
-	void Run(params string[] commands)
-	{
-		foreach (string c in commands) Commands.Run(c);
-		Assert.DoesNotContain(lines, l => l.StartsWith("Exception"));
 	}
 
 	// Lab_01 from the menu, past its start screen.

@@ -1,22 +1,10 @@
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-[Collection("Engine")]
-public class ProgressTests
+public class ProgressTests : EngineTest
 {
-	readonly string dir = Directory.CreateTempSubdirectory().FullName;
-	readonly List<string> lines = new List<string>();
-
-	public ProgressTests()
-	{
-		Player.Reset(dir);
-		Player.Output = lines.Add;
-	}
-
 	[Fact]
 	public void HiddenIntKeptInPlayerPrefsAcrossRestart()
 	{
@@ -103,11 +91,5 @@ public class ProgressTests
 			Host.Commands.Start();
 			Run("wait 0.1");
 		}
-	}
-
-	void Run(params string[] commands)
-	{
-		foreach (string c in commands) Host.Commands.Run(c);
-		Assert.DoesNotContain(lines, l => l.StartsWith("Exception"));
 	}
 }

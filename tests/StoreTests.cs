@@ -1,26 +1,13 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-[Collection("Engine")]
-public class StoreTests
+public class StoreTests : EngineTest
 {
-	readonly string dir = Directory.CreateTempSubdirectory().FullName;
-	readonly List<string> lines = new List<string>();
-
 	public StoreTests()
 	{
-		Player.Reset(dir);
-		Player.Output = lines.Add;
 		Host.Commands.Start();
-	}
-
-	void Run(params string[] commands)
-	{
-		foreach (string c in commands) Host.Commands.Run(c);
-		Assert.DoesNotContain(lines, l => l.StartsWith("Exception"));
 	}
 
 	// Lab_01 from the menu, past its start screen.

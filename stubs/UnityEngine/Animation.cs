@@ -4,13 +4,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2, ClampForever = 8 }
+	public enum AnimationBlendMode { Additive = 1 }
 
 	public class AnimationState
 	{
 		public string name;
-		public float length, weight = 1f;
+		public float length;
 		public int layer;
 		public WrapMode wrapMode;
 		public AnimationBlendMode blendMode;
@@ -34,11 +34,6 @@ namespace UnityEngine
 		{
 			get { return length > 0f ? time / length : 0f; }
 			set { time = value * length; }
-		}
-		public bool enabled
-		{
-			get { return on; }
-			set { if (value != on) { t0 = time; anchor = Time.time; on = value; } }
 		}
 		bool Ends { get { return wrapMode == WrapMode.Default || wrapMode == WrapMode.Once; } }
 		internal bool Running { get { return on && Time.time >= anchor && (!Ends || time < length); } }

@@ -6,11 +6,8 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Player.Print(message == null ? "Null" : message.ToString()); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Player.Print("Warning: " + message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Player.Print("Error: " + message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		// One line: the type, the message and the innermost frame.
 		public static void LogException(Exception exception)
 		{

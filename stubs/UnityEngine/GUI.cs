@@ -4,7 +4,6 @@ namespace UnityEngine
 	public class GUIText : Behaviour
 	{
 		public string text = "";
-		public Color color = Color.white;
 		public Vector2 pixelOffset;
 	}
 

@@ -70,15 +70,7 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public Component[] GetComponents(Type type) { return Typed(type, Collect(type, false, true)); }
 		public T[] GetComponents<T>() { return Collect(typeof(T), false, true).ConvertAll(c => (T)(object)c).ToArray(); }
-		public Component GetComponentInChildren(Type type)
-		{
-			List<Component> list = Collect(type, true, false);
-			return list.Count > 0 ? list[0] : null;
-		}
-		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return Typed(type, Collect(type, true, includeInactive)); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return Collect(typeof(T), true, includeInactive).ConvertAll(c => (T)(object)c).ToArray(); }
 
 		// Matching components of this object (and its children, depth first).
@@ -87,12 +79,6 @@ namespace UnityEngine
 			List<Component> list = new List<Component>();
 			Gather(type, children, includeInactive, list);
 			return list;
-		}
-		static Component[] Typed(Type type, List<Component> list)
-		{
-			Component[] a = (Component[])Array.CreateInstance(typeof(Component).IsAssignableFrom(type) ? type : typeof(Component), list.Count);
-			list.CopyTo(a);
-			return a;
 		}
 		void Gather(Type type, bool children, bool includeInactive, List<Component> list)
 		{
@@ -145,8 +131,6 @@ namespace UnityEngine
 			s_All.Remove(this);
 		}
 
-		public bool CompareTag(string tag) { return this.tag == tag; }
-
 		public static GameObject Find(string name)
 		{
 			foreach (GameObject go in s_All)
@@ -162,12 +146,8 @@ namespace UnityEngine
 			return null;
 		}
 
-		public void SendMessage(string methodName) { Send(methodName, null, false, SendMessageOptions.RequireReceiver, 0); }
-		public void SendMessage(string methodName, object value) { Send(methodName, value, true, SendMessageOptions.RequireReceiver, 0); }
 		public void SendMessage(string methodName, SendMessageOptions options) { Send(methodName, null, false, options, 0); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { Send(methodName, value, true, options, 0); }
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { Send(methodName, value, true, options, 1); }
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { Send(methodName, value, true, options, -1); }
 
 		// direction: 0 this object, 1 and its children, -1 and its parents. Inactive objects get nothing.
 		void Send(string methodName, object value, bool hasValue, SendMessageOptions options, int direction)
@@ -192,7 +172,6 @@ namespace UnityEngine
 
 		// Unity 4 component shortcuts.
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public GUIText guiText { get { return GetComponent<GUIText>(); } }
 	}

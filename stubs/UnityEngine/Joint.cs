@@ -4,7 +4,6 @@ namespace UnityEngine
 	public class Joint : Component
 	{
 		public Rigidbody connectedBody;
-		public float breakForce = float.PositiveInfinity, breakTorque = float.PositiveInfinity;
 	}
 
 	// Keeps the follower at the offset it had when the joint first stepped (see Physics.Simulate).

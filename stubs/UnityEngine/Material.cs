@@ -19,12 +19,9 @@ namespace UnityEngine
 		public void SetColor(string n, Color v) { props[n] = v; }
 		public Color GetColor(string n) { return Get(n, Color.white); }
 		public void SetFloat(string n, float v) { props[n] = v; }
-		public float GetFloat(string n) { return Get(n, 0f); }
 		public void SetVector(string n, Vector4 v) { props[n] = v; }
-		public Vector4 GetVector(string n) { return Get(n, Vector4.zero); }
 		public void SetTexture(string n, Texture v) { props[n] = v; }
 		public Texture GetTexture(string n) { return Get<Texture>(n, null); }
 		public void SetTextureOffset(string n, Vector2 v) { props[n + "@offset"] = v; }
-		public Vector2 GetTextureOffset(string n) { return Get(n + "@offset", Vector2.zero); }
 	}
 }

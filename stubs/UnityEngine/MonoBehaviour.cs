@@ -113,15 +113,6 @@ namespace UnityEngine
 		internal static void ResetAll() { s_All.Clear(); s_Invokes.Clear(); Coroutine.s_Running.Clear(); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine(routine, null); }
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			foreach (MethodInfo m in Messages.Find(GetType(), methodName))
-				if (m.GetParameters().Length == (value == null ? 0 : 1))
-					return StartCoroutine((IEnumerator)m.Invoke(this, value == null ? null : new[] { value }), methodName);
-			Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-			return null;
-		}
 		Coroutine StartCoroutine(IEnumerator routine, string name)
 		{
 			if (!m_GameObject.activeInHierarchy)
@@ -131,8 +122,6 @@ namespace UnityEngine
 			}
 			return new Coroutine(this, routine, name);
 		}
-		public void StopCoroutine(string methodName) { Coroutine.StopAll(this, methodName, null); }
-		public void StopCoroutine(IEnumerator routine) { Coroutine.StopAll(this, null, routine); }
 		public void StopAllCoroutines() { Coroutine.StopAll(this, null, null); }
 
 		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1f); }
@@ -140,11 +129,6 @@ namespace UnityEngine
 		{
 			s_Invokes.Add(new Invocation { owner = this, method = methodName, at = Time.time + time, repeat = repeatRate });
 		}
-		public void CancelInvoke() { s_Invokes.RemoveAll(i => i.owner == this); }
-		public void CancelInvoke(string methodName) { s_Invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-		public bool IsInvoking(string methodName) { return s_Invokes.Exists(i => i.owner == this && i.method == methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	// Instance methods by name (private and inherited, most derived first), cached per type.

@@ -33,7 +33,6 @@ namespace UnityEngine
 			DestroyRoots(false);
 			Application.loadedLevel = index;
 			Application.loadedLevelName = scene.Key;
-			Time.s_LevelStart = Time.s_Time;
 			s_Loading = true;
 			try { scene.Value(); }
 			finally { s_Loading = false; }

@@ -32,10 +32,8 @@ namespace UnityEngine
 		internal static void Reload() { s_Store = null; }
 
 		public static int GetInt(string key, int defaultValue = 0) { int v; return Data.ints.TryGetValue(key, out v) ? v : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0f) { float v; return Data.floats.TryGetValue(key, out v) ? v : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { string v; return Data.strings.TryGetValue(key, out v) ? v : defaultValue; }
 		public static void SetInt(string key, int value) { DeleteKey(key); Data.ints[key] = value; Save(); }
-		public static void SetFloat(string key, float value) { DeleteKey(key); Data.floats[key] = value; Save(); }
 		public static void SetString(string key, string value) { DeleteKey(key); Data.strings[key] = value; Save(); }
 		public static bool HasKey(string key) { return Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key); }
 
@@ -46,7 +44,6 @@ namespace UnityEngine
 			Data.strings.Remove(key);
 		}
 
-		public static void DeleteAll() { s_Store = new Store(); Save(); }
 		public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Data)); }
 	}
 }

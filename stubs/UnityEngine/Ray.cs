@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Ray and Plane (Unity 4 API), written for this project's scripts.
+// Stand-in for UnityEngine's Ray (Unity 4 API), written for this project's scripts.
 namespace UnityEngine
 {
 	public struct Ray
@@ -11,29 +11,5 @@ namespace UnityEngine
 		public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
 		public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
 		public override string ToString() { return "Origin: " + m_Origin + ", Dir: " + m_Direction; }
-	}
-
-	public struct Plane
-	{
-		Vector3 m_Normal;
-		float m_Distance;
-
-		public Plane(Vector3 inNormal, Vector3 inPoint) { m_Normal = inNormal.normalized; m_Distance = -Vector3.Dot(m_Normal, inPoint); }
-
-		public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
-		public float distance { get { return m_Distance; } set { m_Distance = value; } }
-
-		public bool Raycast(Ray ray, out float enter)
-		{
-			float vdot = Vector3.Dot(ray.direction, m_Normal);
-			float ndot = -Vector3.Dot(ray.origin, m_Normal) - m_Distance;
-			if (Mathf.Approximately(vdot, 0f))
-			{
-				enter = 0f;
-				return false;
-			}
-			enter = ndot / vdot;
-			return enter > 0f;
-		}
 	}
 }

@@ -20,7 +20,6 @@ namespace UnityEngine
 
 		static T Get<T>(string n, T fallback) { object o; return globals.TryGetValue(n, out o) && o is T ? (T)o : fallback; }
 		public static void SetGlobalColor(string n, Color v) { globals[n] = v; }
-		public static Color GetGlobalColor(string n) { return Get(n, Color.clear); }
 		public static void SetGlobalFloat(string n, float v) { globals[n] = v; }
 		public static float GetGlobalFloat(string n) { return Get(n, 0f); }
 		public static void SetGlobalVector(string n, Vector4 v) { globals[n] = v; }
@@ -28,6 +27,5 @@ namespace UnityEngine
 		public static void SetGlobalTexture(string n, Texture v) { globals[n] = v; }
 		public static Texture GetGlobalTexture(string n) { return Get<Texture>(n, null); }
 		public static void SetGlobalMatrix(string n, Matrix4x4 v) { globals[n] = v; }
-		public static Matrix4x4 GetGlobalMatrix(string n) { return Get(n, Matrix4x4.identity); }
 	}
 }

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, RGB565 = 4, ARGB4444 = 5, ARGB1555 = 6, Default = 7 }
+	public enum FilterMode { Point, Bilinear }
+	public enum TextureFormat { ARGB32 = 5 }
+	public enum RenderTextureFormat { ARGB32 = 0, Default = 7 }
 
 	public class Texture : Object
 	{
@@ -25,7 +25,6 @@ namespace UnityEngine
 		public Texture2D(int width, int height, TextureFormat format = TextureFormat.ARGB32, bool mipmap = true) { this.format = format; w = width; h = height; px = new Color[Mathf.Max(0, width * height)]; }
 
 		public void SetPixels(Color[] colors) { System.Array.Copy(colors, px, Mathf.Min(colors.Length, px.Length)); }
-		public Color[] GetPixels() { return (Color[])px.Clone(); }
 		public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
 	}
 

@@ -4,7 +4,7 @@ namespace UnityEngine
 	public static class Time
 	{
 		internal const float FrameTime = 1f / 60f;
-		internal static double s_Time, s_FixedTime, s_Real, s_LevelStart;
+		internal static double s_Time, s_FixedTime, s_Real;
 		internal static bool s_InFixed;
 		static float s_Delta, s_Scale = 1f;
 
@@ -13,7 +13,6 @@ namespace UnityEngine
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get { return s_Scale; } set { s_Scale = Mathf.Max(0f, value); } }
 		public static float realtimeSinceStartup { get { return (float)s_Real; } }
-		public static float timeSinceLevelLoad { get { return (float)(s_Time - s_LevelStart); } }
 		public static int frameCount { get; private set; }
 
 		internal static void BeginFrame()
@@ -34,7 +33,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			s_Time = s_FixedTime = s_Real = s_LevelStart = 0;
+			s_Time = s_FixedTime = s_Real = 0;
 			s_Delta = 0f;
 			s_Scale = 1f;
 			s_InFixed = false;

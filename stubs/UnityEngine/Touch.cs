@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine's Touch and TouchPhase (Unity 4 API), written for this project's scripts.
 namespace UnityEngine
 {
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Stationary, Ended }
 
 	public struct Touch
 	{
