@@ -44,7 +44,7 @@ namespace Host
 			switch (command)
 			{
 				case "tap": Tap(arg); break;
-				case "down": Pointer(AtWorld(p), true); break;
+				case "down":
 				case "move": Pointer(AtWorld(p), true); break;
 				case "up": Pointer(pointer, false); break;
 				case "key":

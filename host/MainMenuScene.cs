@@ -259,8 +259,7 @@ namespace Host
 			BoxCollider box = page.GetComponent<BoxCollider>();
 			GameObject go = Make("Card", page.transform, 0, 0, 5f, 0);
 			Box(go, box.size.x, box.size.y);
-			MeshRenderer r = go.AddComponent<MeshRenderer>();
-			return r;
+			return go.AddComponent<MeshRenderer>();
 		}
 
 		static GameObject Make(string name, Transform parent, float x, float y, float z = 0f, int layer = UI)

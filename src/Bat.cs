@@ -58,8 +58,7 @@ public class Bat : Zombie {
         moveSpeed = GetFloat(h, idSpeed);
         awakeAtStart = GetBool(h, idAwakeAtStart);
         int lastPoint = GetInt(h, idWaypointCount);
-        // A saved count of 0 leaves an empty array, and the check below then indexes element 0 of
-        // it.
+        // A saved count of 0 leaves an empty array.
         _waypoints = new Vector3[lastPoint];
         for (int i = 0; i < _waypoints.Length; i++) {
             _waypoints[i].x = GetFloat(h, idWaypointBase + i + "x");

@@ -27,7 +27,6 @@ public static class LevelReader
 		LevelManager.twoStarShots = LevelSaveable.GetInt( level, "twoStarShots" );
 		InGameMenu.SetShotDisplay( shots );
 
-		levelObjects = new Dictionary<int, LevelSaveable>();
 		foreach ( object o in level[ "objects" ] as List<object> )
 		{
 			Dictionary<string, object> data = o as Dictionary<string, object>;
@@ -42,12 +41,7 @@ public static class LevelReader
 			template.SetActive( templateActive );
 
 			go.name = prefab;
-			LevelSaveable l = go.GetComponent<LevelSaveable>();
-			l.SetData( data );
-
-			// The character chosen in the menu ("Player": 0 female, 1 male) picks the weapons.
-			PlayerCharacter player = l as PlayerCharacter;
-			if ( player != null ) player.playerID = PlayerPrefs.GetInt( "Player" );
+			go.GetComponent<LevelSaveable>().SetData( data );
 
 			// A reload keeps the earlier bake, so the background and light layers it already
 			// holds are not made again (the bake removes them anyway).
@@ -58,7 +52,6 @@ public static class LevelReader
 			}
 
 			go.SetActive( true );
-			levelObjects[ l.ID ] = l;
 		}
 
 		// Sloped platforms' mesh colliders merge into one seamless collider once all exist (nothing called it).

@@ -17,13 +17,7 @@ public class ObjectRecycler
 		template._pool = this;
 		ObjectManager.pools.Add( this );
 
-		for ( int i = 0; i < preload; i++ )
-		{
-			RecycleableObject r = Add();
-			r._free = true;
-			r.gameObject.SetActive( false );
-			_freeCopies.Add( r );
-		}
+		for ( int i = 0; i < preload; i++ ) Add().Free();
 	}
 
 	public RecycleableObject nextFree

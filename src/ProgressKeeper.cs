@@ -809,12 +809,6 @@ public class ProgressKeeper
             new Achievement(_dataFile, "Ringmaster", CurrentLevelStars, 13, 1, "Finish Circus 15", "Finished Circus 15", "Circus_15"),
         };
         _currentCompletedAchievements = new List<Achievement>();
-        _levelAchievements = new Dictionary<string, Achievement>();
-        foreach (Achievement a in _achievements)
-        {
-            if (a.level != null)
-                _levelAchievements[a.level] = a;
-        }
     }
 
 

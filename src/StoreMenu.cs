@@ -64,7 +64,7 @@ public static class StoreMenu
 	private static void Buy( int index )
 	{
 		IAPManager.IAPItem item = IAPManager.items[ index ];
-		if ( index >= IAPManager.CONSUMABLE_COUNT && ProgressKeeper.themeStats[ ThemeOf( item ) ].unlocked ) return;
+		if ( Owned( item ) ) return;
 
 		_status.text = "buying " + item.name;
 		item.Purchase( OnPurchased, OnFailed, OnCancelled );
@@ -105,6 +105,12 @@ public static class StoreMenu
 		return item.index - IAPManager.CONSUMABLE_COUNT + 2;
 	}
 
+	// A theme unlock already bought (or opened by stars).
+	private static bool Owned( IAPManager.IAPItem item )
+	{
+		return item.index >= IAPManager.CONSUMABLE_COUNT && ProgressKeeper.themeStats[ ThemeOf( item ) ].unlocked;
+	}
+
 	// Counts and one row per item billing has listed.
 	private static void Refresh()
 	{
@@ -117,8 +123,7 @@ public static class StoreMenu
 			if ( items[ i ] == null || items[ i ].unavailable ) continue;
 			if ( _rows[ i ] == null ) _rows[ i ] = Row( items[ i ].productIdentifier, i, 200f - i * 34f );
 
-			bool owned = i >= IAPManager.CONSUMABLE_COUNT && ProgressKeeper.themeStats[ ThemeOf( items[ i ] ) ].unlocked;
-			Label( _rows[ i ].gameObject ).text = items[ i ].name + "  " + ( owned ? "owned" : items[ i ].price );
+			Label( _rows[ i ].gameObject ).text = items[ i ].name + "  " + ( Owned( items[ i ] ) ? "owned" : items[ i ].price );
 		}
 
 		if ( mainMenu != null ) mainMenu.SetAirstrikeDisplays();

@@ -22,8 +22,6 @@ namespace UnityEngine
 	{
 		internal static readonly List<Coroutine> s_Running = new List<Coroutine>();
 		readonly MonoBehaviour m_Owner;
-		readonly IEnumerator m_Root;
-		readonly string m_Name;
 		readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
 		object m_Wait;
 		double m_Until;
@@ -31,11 +29,9 @@ namespace UnityEngine
 		bool m_Done;
 
 		// Runs at once up to the first yield, as Unity does.
-		internal Coroutine(MonoBehaviour owner, IEnumerator routine, string name)
+		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			m_Owner = owner;
-			m_Root = routine;
-			m_Name = name;
 			m_Stack.Push(routine);
 			s_Running.Add(this);
 			Advance();
@@ -85,11 +81,10 @@ namespace UnityEngine
 				if (!c.m_Done && c.Due(phase)) c.Advance();
 		}
 
-		// Stops the owner's coroutines (all, or those started by that method name or from that routine).
-		internal static void StopAll(MonoBehaviour owner, string name, IEnumerator routine)
+		internal static void StopAll(MonoBehaviour owner)
 		{
 			foreach (Coroutine c in s_Running.ToArray())
-				if (ReferenceEquals(c.m_Owner, owner) && (name == null || c.m_Name == name) && (routine == null || c.m_Root == routine)) c.Finish();
+				if (ReferenceEquals(c.m_Owner, owner)) c.Finish();
 		}
 	}
 }

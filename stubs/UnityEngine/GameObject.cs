@@ -146,28 +146,17 @@ namespace UnityEngine
 			return null;
 		}
 
-		public void SendMessage(string methodName, SendMessageOptions options) { Send(methodName, null, false, options, 0); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { Send(methodName, value, true, options, 0); }
+		public void SendMessage(string methodName, SendMessageOptions options) { Send(methodName, null, false, options); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options) { Send(methodName, value, true, options); }
 
-		// direction: 0 this object, 1 and its children, -1 and its parents. Inactive objects get nothing.
-		void Send(string methodName, object value, bool hasValue, SendMessageOptions options, int direction)
+		// An inactive object gets nothing.
+		void Send(string methodName, object value, bool hasValue, SendMessageOptions options)
 		{
-			List<GameObject> targets = new List<GameObject>();
-			if (direction >= 0) Gather(targets, direction > 0);
-			else for (Transform t = transform; t != null; t = t.m_Parent) targets.Add(t.gameObject);
 			bool received = false;
-			foreach (GameObject go in targets)
-			{
-				if (!go.activeInHierarchy) continue;
-				foreach (Component c in go.m_Components.ToArray())
+			if (activeInHierarchy)
+				foreach (Component c in m_Components.ToArray())
 					if (c is MonoBehaviour m && !m.destroyed && m.Receive(methodName, value, hasValue)) received = true;
-			}
 			if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		void Gather(List<GameObject> list, bool children)
-		{
-			list.Add(this);
-			if (children) foreach (Transform t in transform.m_Children) t.gameObject.Gather(list, true);
 		}
 
 		// Unity 4 component shortcuts.

@@ -12,16 +12,14 @@ namespace UnityEngine
 		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source) { shader = source.shader; props = new Dictionary<string, object>(source.props); name = source.name; }
 
-		T Get<T>(string n, T fallback) { object o; return props.TryGetValue(n, out o) && o is T ? (T)o : fallback; }
-
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 
 		public void SetColor(string n, Color v) { props[n] = v; }
-		public Color GetColor(string n) { return Get(n, Color.white); }
+		public Color GetColor(string n) { return Shader.Get(props, n, Color.white); }
 		public void SetFloat(string n, float v) { props[n] = v; }
 		public void SetVector(string n, Vector4 v) { props[n] = v; }
 		public void SetTexture(string n, Texture v) { props[n] = v; }
-		public Texture GetTexture(string n) { return Get<Texture>(n, null); }
+		public Texture GetTexture(string n) { return Shader.Get<Texture>(props, n, null); }
 		public void SetTextureOffset(string n, Vector2 v) { props[n + "@offset"] = v; }
 	}
 }

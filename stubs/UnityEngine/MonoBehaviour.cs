@@ -32,31 +32,35 @@ namespace UnityEngine
 		// The object became inactive: OnDisable, and its coroutines stop.
 		internal void Deactivate()
 		{
-			if (m_Live) { m_Live = false; Call("OnDisable"); }
-			Coroutine.StopAll(this, null, null);
+			Disable();
+			Coroutine.StopAll(this);
 		}
+
+		void Disable() { if (m_Live) { m_Live = false; Call("OnDisable"); } }
 
 		internal override void EnabledChanged()
 		{
 			if (m_Enabled) Activate();
-			else if (m_Live) { m_Live = false; Call("OnDisable"); }
+			else Disable();
 		}
 
 		internal override void DestroyComponent()
 		{
 			if (destroyed) return;
-			Coroutine.StopAll(this, null, null);
-			if (m_Live) { m_Live = false; Call("OnDisable"); }
+			Coroutine.StopAll(this);
+			Disable();
 			if (m_Awoken) Call("OnDestroy");
 			destroyed = true;
 			s_All.Remove(this);
 			s_Invokes.RemoveAll(i => i.owner == this);
 		}
 
-		internal void Call(string method)
+		// The method without parameters, if there is one.
+		internal bool Call(string method)
 		{
-			foreach (MethodInfo m in Messages.Find(GetType(), method))
-				if (m.GetParameters().Length == 0) { Run(m, null); return; }
+			MethodInfo m = Messages.Parameterless(GetType(), method);
+			if (m != null) Run(m, null);
+			return m != null;
 		}
 
 		// A message with an optional argument; an IEnumerator result is started as a coroutine.
@@ -71,17 +75,12 @@ namespace UnityEngine
 					return true;
 				}
 			}
-			foreach (MethodInfo m in Messages.Find(GetType(), method))
-				if (m.GetParameters().Length == 0) { Run(m, null); return true; }
-			return false;
+			return Call(method);
 		}
 
 		internal void Run(MethodInfo m, object[] args)
 		{
-			object result;
-			try { result = m.Invoke(this, args); }
-			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return; }
-			if (result is IEnumerator routine) StartCoroutine(routine, m.Name);
+			if (Messages.Invoke(m, this, args) is IEnumerator routine) StartCoroutine(routine);
 		}
 
 		// Frame loop phases.
@@ -112,17 +111,16 @@ namespace UnityEngine
 		}
 		internal static void ResetAll() { s_All.Clear(); s_Invokes.Clear(); Coroutine.s_Running.Clear(); }
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine(routine, null); }
-		Coroutine StartCoroutine(IEnumerator routine, string name)
+		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			if (!m_GameObject.activeInHierarchy)
 			{
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
 				return null;
 			}
-			return new Coroutine(this, routine, name);
+			return new Coroutine(this, routine);
 		}
-		public void StopAllCoroutines() { Coroutine.StopAll(this, null, null); }
+		public void StopAllCoroutines() { Coroutine.StopAll(this); }
 
 		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate)
@@ -145,6 +143,18 @@ namespace UnityEngine
 				foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (m.Name == name && !m.IsGenericMethodDefinition) list.Add(m);
 			return s_Cache[(type, name)] = list.ToArray();
+		}
+
+		internal static MethodInfo Parameterless(Type type, string name)
+		{
+			return Array.Find(Find(type, name), m => m.GetParameters().Length == 0);
+		}
+
+		// Exceptions in game code are printed, not thrown.
+		internal static object Invoke(MethodInfo m, object target, object[] args)
+		{
+			try { return m.Invoke(target, args); }
+			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
 		}
 	}
 }

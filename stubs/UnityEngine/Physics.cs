@@ -51,7 +51,7 @@ namespace UnityEngine
 		public static bool Raycast(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
 			RaycastHit h;
-			return SphereCast(ray, 0f, out h, distance, layerMask);
+			return Raycast(ray, out h, distance, layerMask);
 		}
 
 		// Nearest hit; a sphere cast tests each shape grown by the radius.
@@ -110,11 +110,9 @@ namespace UnityEngine
 
 		static float Mix(Collider a, Collider b, bool bounce)
 		{
-			PhysicMaterial x = a.sharedMaterial, y = b.sharedMaterial;
-			float fx = x == null ? (bounce ? 0f : 0.6f) : bounce ? x.bounciness : x.dynamicFriction;
-			float fy = y == null ? (bounce ? 0f : 0.6f) : bounce ? y.bounciness : y.dynamicFriction;
-			return (fx + fy) * 0.5f;
+			return (Of(a.sharedMaterial, bounce) + Of(b.sharedMaterial, bounce)) * 0.5f;
 		}
+		static float Of(PhysicMaterial m, bool bounce) { return m == null ? (bounce ? 0f : 0.6f) : bounce ? m.bounciness : m.dynamicFriction; }
 
 		// Pushes dynamic bodies apart (by inverse mass) and applies the normal impulse with bounce and friction (none for spheres, which would roll).
 		static float Resolve(Contact k, Rigidbody ra, Rigidbody rb, float depth)

@@ -27,30 +27,21 @@ namespace UnityEngine
 		public void WakeUp() { }
 		public void MovePosition(Vector3 p) { position = p; }
 
-		public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force)
-		{
-			float m = Mathf.Max(mass, 1e-6f);
-			switch (mode)
-			{
-				case ForceMode.Force: accel += f / m; break;
-				case ForceMode.Acceleration: accel += f; break;
-				case ForceMode.Impulse: velocity += f / m; break;
-				default: velocity += f; break;
-			}
-		}
-		// Inertia is taken as the mass: plain, no tensor.
-		void AddTorque(Vector3 t, ForceMode mode)
-		{
-			float m = Mathf.Max(mass, 1e-6f);
-			if (mode == ForceMode.Force) angAccel += t / m;
-			else if (mode == ForceMode.Acceleration) angAccel += t;
-			else angularVelocity += mode == ForceMode.Impulse ? t / m : t;
-		}
+		public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force) { Apply(f, mode, ref accel, ref velocity); }
 
+		// The torque too; inertia is taken as the mass: plain, no tensor.
 		public void AddForceAtPosition(Vector3 f, Vector3 p, ForceMode mode = ForceMode.Force)
 		{
 			AddForce(f, mode);
-			AddTorque(Vector3.Cross(p - position, f), mode);
+			Apply(Vector3.Cross(p - position, f), mode, ref angAccel, ref angularVelocity);
+		}
+
+		// Force and Impulse are divided by the mass; Force and Acceleration act over the next step, the others at once.
+		void Apply(Vector3 f, ForceMode mode, ref Vector3 acc, ref Vector3 vel)
+		{
+			if (mode == ForceMode.Force || mode == ForceMode.Impulse) f /= Mathf.Max(mass, 1e-6f);
+			if (mode == ForceMode.Force || mode == ForceMode.Acceleration) acc += f;
+			else vel += f;
 		}
 
 		public void AddExplosionForce(float force, Vector3 at, float radius, float upwards = 0f, ForceMode mode = ForceMode.Force)

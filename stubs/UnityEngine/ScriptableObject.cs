@@ -25,13 +25,10 @@ namespace UnityEngine
 		internal void Enable()
 		{
 			foreach (string message in new[] { "Awake", "OnEnable" })
-				foreach (MethodInfo m in Messages.Find(GetType(), message))
-					if (m.GetParameters().Length == 0)
-					{
-						try { m.Invoke(this, null); }
-						catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
-						break;
-					}
+			{
+				MethodInfo m = Messages.Parameterless(GetType(), message);
+				if (m != null) Messages.Invoke(m, this, null);
+			}
 		}
 	}
 
@@ -39,6 +36,8 @@ namespace UnityEngine
 	{
 		readonly byte[] m_Bytes;
 		internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
-		public string text { get { return Encoding.UTF8.GetString(m_Bytes).TrimStart('\uFEFF'); } }
+		public string text { get { return Decode(m_Bytes); } }
+		// UTF-8 without a leading byte-order mark (WWW.text too).
+		internal static string Decode(byte[] bytes) { return Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF'); }
 	}
 }

@@ -18,14 +18,15 @@ namespace UnityEngine
 		}
 		public static void WarmupAllShaders() { }
 
-		static T Get<T>(string n, T fallback) { object o; return globals.TryGetValue(n, out o) && o is T ? (T)o : fallback; }
+		// A value kept under that name, if it has that type (Material's values too).
+		internal static T Get<T>(Dictionary<string, object> d, string n, T fallback) { object o; return d.TryGetValue(n, out o) && o is T ? (T)o : fallback; }
 		public static void SetGlobalColor(string n, Color v) { globals[n] = v; }
 		public static void SetGlobalFloat(string n, float v) { globals[n] = v; }
-		public static float GetGlobalFloat(string n) { return Get(n, 0f); }
+		public static float GetGlobalFloat(string n) { return Get(globals, n, 0f); }
 		public static void SetGlobalVector(string n, Vector4 v) { globals[n] = v; }
-		public static Vector4 GetGlobalVector(string n) { return Get(n, Vector4.zero); }
+		public static Vector4 GetGlobalVector(string n) { return Get(globals, n, Vector4.zero); }
 		public static void SetGlobalTexture(string n, Texture v) { globals[n] = v; }
-		public static Texture GetGlobalTexture(string n) { return Get<Texture>(n, null); }
+		public static Texture GetGlobalTexture(string n) { return Get<Texture>(globals, n, null); }
 		public static void SetGlobalMatrix(string n, Matrix4x4 v) { globals[n] = v; }
 	}
 }

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Net.Http;
-using System.Text;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -48,7 +47,7 @@ namespace UnityEngine
 
 		public bool isDone { get { return done; } }
 		public string error { get { return done ? err : null; } }
-		public string text { get { return done && data != null ? new UTF8Encoding(false).GetString(data).TrimStart('\uFEFF') : ""; } }
+		public string text { get { return done && data != null ? TextAsset.Decode(data) : ""; } }
 
 		// A coroutine yielding this waits while MoveNext is true.
 		public bool MoveNext() { return !done; }
