@@ -4,12 +4,6 @@ using Xunit;
 
 public class LevelTests : EngineTest
 {
-	// Without the base's check for exceptions.
-	new void Run(params string[] commands)
-	{
-		foreach (string c in commands) Host.Commands.Run(c);
-	}
-
 	// Lab_01 from the menu, past its start screen when wait is long enough.
 	void StartLab1(string wait)
 	{

@@ -6,12 +6,6 @@ using Xunit;
 
 public class LightingTests : EngineTest
 {
-	// Without the base's check for exceptions.
-	new void Run(params string[] commands)
-	{
-		foreach (string c in commands) Host.Commands.Run(c);
-	}
-
 	// Lab_NN as its level button opens it, past the start screen.
 	void Open(int level)
 	{

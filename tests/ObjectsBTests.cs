@@ -19,12 +19,6 @@ public class ObjectsBTests : EngineTest, System.IDisposable
 		Run("wait 2");
 	}
 
-	// Without the base's check for exceptions.
-	new void Run(params string[] commands)
-	{
-		foreach (string c in commands) Host.Commands.Run(c);
-	}
-
 	void List()
 	{
 		lines.Add("--");

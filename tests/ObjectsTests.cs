@@ -15,12 +15,6 @@ public class ObjectsTests : EngineTest
 		Run("wait 3");
 	}
 
-	// Without the base's check for exceptions.
-	new void Run(params string[] commands)
-	{
-		foreach (string c in commands) Host.Commands.Run(c);
-	}
-
 	// Positions `list` prints for objects of that name.
 	List<Vector3> Listed(string name)
 	{
