@@ -66,19 +66,15 @@ namespace Host
 
 		static void Tap(string name)
 		{
-			// The one on screen first (the menu's screens and pages stay active side by side).
-			GameObject go = Player.ActiveObjects().Where(o => o.name == name && o.GetComponent<Collider>() != null).OrderBy(o => OnScreen(o) ? 0 : 1).FirstOrDefault();
+			// Only one on screen, as a user sees it (the menu's screens and pages stay active side by side).
+			List<GameObject> named = Player.ActiveObjects().Where(o => o.name == name && o.GetComponent<Collider>() != null).ToList();
+			GameObject go = named.FirstOrDefault(OnScreen);
 			if (go == null)
 			{
-				Player.Print("no active object with a collider named " + name);
+				Player.Print(named.Count == 0 ? "no active object with a collider named " + name : name + " is not on screen");
 				return;
 			}
-			Camera cam = Cameras(go).OrderByDescending(c => c.depth).FirstOrDefault();
-			if (cam == null)
-			{
-				Player.Print("no camera renders " + name);
-				return;
-			}
+			Camera cam = Viewers(go).OrderByDescending(c => c.depth).First();
 			Vector3 at = cam.WorldToScreenPoint(go.GetComponent<Collider>().bounds.center);
 			Pointer(new Vector3(at.x, at.y, 0f), true);
 			Pointer(pointer, false);
@@ -118,12 +114,17 @@ namespace Host
 			return Player.ActiveObjects().Select(o => o.GetComponent<Camera>()).Where(c => c != null && c.enabled && (c.cullingMask & (1 << go.layer)) != 0);
 		}
 
-		// Inside the view of one of them.
-		static bool OnScreen(GameObject go)
+		// Those of them that have it inside their view.
+		static IEnumerable<Camera> Viewers(GameObject go)
 		{
 			Collider c = go.GetComponent<Collider>();
 			Vector3 at = c != null ? c.bounds.center : go.transform.position;
-			return Cameras(go).Select(cam => cam.WorldToViewportPoint(at)).Any(v => v.z > 0f && v.x >= 0f && v.x <= 1f && v.y >= 0f && v.y <= 1f);
+			return Cameras(go).Where(cam => { Vector3 v = cam.WorldToViewportPoint(at); return v.z > 0f && v.x >= 0f && v.x <= 1f && v.y >= 0f && v.y <= 1f; });
+		}
+
+		static bool OnScreen(GameObject go)
+		{
+			return Viewers(go).Any();
 		}
 
 		static void Text(GameObject go, string text)

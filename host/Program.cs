@@ -9,7 +9,7 @@ namespace Host
 	{
 		public static int Main(string[] args)
 		{
-			string data = "data", language = null;
+			string data = "data";
 			int[] screen = null;
 			bool joystick = false;
 			for (int i = 0; i < args.Length; i++)
@@ -18,7 +18,11 @@ namespace Host
 				{
 					case "--data": data = args[++i]; break;
 					case "--screen": screen = Array.ConvertAll(args[++i].Split('x'), int.Parse); break;
-					case "--language": language = args[++i]; break;
+					case "--language":
+						SystemLanguage language;
+						if (!Enum.TryParse(args[++i], true, out language)) goto default;
+						Application.systemLanguage = language;
+						break;
 					case "--joystick": joystick = true; break;
 					default:
 						Console.Error.WriteLine("usage: host [--data DIR] [--screen WxH] [--language NAME] [--joystick]");
@@ -32,10 +36,6 @@ namespace Host
 			{
 				Screen.width = screen[0];
 				Screen.height = screen[1];
-			}
-			if (language != null)
-			{
-				Application.systemLanguage = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), language, true);
 			}
 			Player.SetJoystick(joystick);
 			Commands.Start();

@@ -272,11 +272,9 @@ public class LevelManager : MonoBehaviour
 
 				_zombies[0].KillByExplosion( 2500f, _zombies[0].transform.position, 5f, null );
 			}
-		}
 
-		// Also waits out the last bombs' flight (up to 2 s): with the wait inside the if, a level the
-		// bombs had cleared completed at once and froze the bombs still falling.
-		yield return new WaitForSeconds( 2f );
+			yield return new WaitForSeconds( 1.5f );
+		}
 
 		CompletedLevel();
 	}

@@ -9,7 +9,7 @@ using Xunit;
 public class AdsTests : EngineTest
 {
 	static readonly string[] PlayLab1 = { "tap Play", "wait 1", "tap ThemeLab", "wait 1", "tap 1", "wait 3" };
-	static readonly string[] WinLab1 = { "down 3 -5", "up", "wait 6" };
+	static readonly string[] WinLab1 = { "down 3 -5", "up", "wait 8" };
 	int configs;
 
 	// A start of the host on the save folder; url replaces the shipped config download (a file the test wrote, or a missing one).
@@ -41,7 +41,6 @@ public class AdsTests : EngineTest
 	public void AdsShowAtStartOnTheMenuAndOnReturnFromALevel()
 	{
 		Start();
-		File.WriteAllLines("/tmp/ads-dbg.txt", lines);
 		Assert.Equal(1, Count("Ad shown: MoPub banner"));
 		Assert.Contains("Ad shown: Chartboost interstitial startup", lines);
 		Assert.Contains("\"version\":\"2\"", Saved);
@@ -111,16 +110,19 @@ public class AdsTests : EngineTest
 	[Fact]
 	public void InGameAdShowsOnNextLevelAfterThreeRequestsAndTwoMinutes()
 	{
-		// Lab 1 won, Next (one request), then out through the pause menu, three times in under two minutes.
-		string[] round = { "down 3 -5", "up", "wait 6", "tap Next", "wait 3", "tap Pause", "wait 1", "tap Exit", "wait 3", "tap 1", "wait 3" };
+		// Lab 1 won (its first two achievements closed), Next (one request), then out through the pause menu, three times in under two minutes.
+		string[] next = { "tap Next", "wait 3", "tap Pause", "wait 1", "tap Exit", "wait 3", "tap 1", "wait 3" };
 		Start();
 		Run(PlayLab1);
-		Run(round.Concat(round).Concat(round).ToArray());
+		Run(WinLab1);
+		Run("tap AchievementPopup", "wait 1", "tap AchievementPopup", "wait 1");
+		Run(next.Concat(WinLab1).Concat(next).Concat(WinLab1).Concat(next).ToArray());
 		Assert.Equal(3, Count("Ad shown: Chartboost interstitial mainmenu"));
 		Assert.Equal(0, Count("Ad shown: Chartboost interstitial ingame"));
 		// The fourth ends past 120 s: the ad is cached on the complete screen (with its banner) and shown on Next.
 		lines.Clear();
-		Run("wait 80", "down 3 -5", "up", "wait 6");
+		Run("wait 80");
+		Run(WinLab1);
 		Assert.Equal(1, Count("Ad shown: MoPub banner"));
 		Run("tap Next", "wait 1");
 		Assert.Equal(1, Count("Ad shown: Chartboost interstitial ingame"));

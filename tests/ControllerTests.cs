@@ -23,11 +23,19 @@ public class ControllerTests : EngineTest
 	{
 		MainMenu menu = (MainMenu)Object.FindObjectOfType(typeof(MainMenu));
 		Stick(0, 1, "0.05");
-		Run("key JoystickButton0", "wait 1", "key JoystickButton7 0.2", "wait 1", "key JoystickButton0", "wait 1");
+		// The arrows, held with the cursor on them: the next theme (locked, so FIRE on it does nothing), then back.
+		Run("key JoystickButton0", "wait 1");
+		Stick(1, 0, "0.31");
+		Run("key JoystickButton0 0.2", "wait 1");
+		Stick(-1, 0, "0.31");
+		Run("key JoystickButton0", "wait 1");
 		Assert.Equal(1, menu.themePanel.selectedIndex);
 		Assert.Equal(0, menu.levelSelectPanel.selectedIndex);
 		Assert.Equal(640f, menu.movementController.transform.localPosition.y, 1);
-		Run("key JoystickButton6 0.2", "wait 1", "key JoystickButton0", "wait 1");
+		Stick(-1, 0, "0.31");
+		Run("key JoystickButton0 0.2", "wait 1");
+		Stick(1, 0, "0.31");
+		Run("key JoystickButton0", "wait 1");
 		Assert.Equal(1280f, menu.movementController.transform.localPosition.y, 1);
 		Stick(-1, 1, "0.1");
 		Stick(-1, 0, "0.15");

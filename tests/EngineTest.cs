@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// A fresh engine on a new save folder, the lines it prints, and host commands run with no exception printed.
+// A fresh engine on a new save folder, the lines it prints, and host commands run with no exception printed and no tap off screen.
 [Collection("Engine")]
 public abstract class EngineTest
 {
@@ -19,6 +19,6 @@ public abstract class EngineTest
 	protected void Run(params string[] commands)
 	{
 		foreach (string c in commands) Host.Commands.Run(c);
-		Assert.DoesNotContain(lines, l => l.StartsWith("Exception"));
+		Assert.DoesNotContain(lines, l => l.StartsWith("Exception") || l.EndsWith(" is not on screen"));
 	}
 }

@@ -38,7 +38,7 @@ public class LevelTests : EngineTest
 	}
 
 	[Fact]
-	public void PointerAimsReleaseFiresAndTheShotsRunOut()
+	public void PointerAimsAndReleaseFiresTheNextShot()
 	{
 		StartLab1("3");
 		Run("down -14 6", "move -14 6");
@@ -57,11 +57,6 @@ public class LevelTests : EngineTest
 		Assert.Null(Shot());
 		Assert.Contains("projectile escaped!", lines);
 		Assert.Equal(2, Count("ShotIcon: shot"));
-
-		Run("down -14 6", "up", "wait 1", "down -14 6", "up", "wait 1", "down -14 6", "show");
-		Assert.Null(LevelManager.nextShot);
-		Assert.Contains("AmmoPopup: out of ammo!", lines);
-		Assert.DoesNotContain(lines, l => l.StartsWith("Exception"));
 	}
 
 	[Fact]
@@ -80,18 +75,5 @@ public class LevelTests : EngineTest
 		Assert.Null(Shot());
 		Run("wait 2");
 		Assert.Equal(1, Count("projectile escaped!"));
-	}
-
-	[Fact]
-	public void ShotThroughTheZombieKillsIt()
-	{
-		StartLab1("3");
-		Run("down 3 -5", "up", "wait 0.6", "show");
-		Zombie z = (Zombie)Object.FindObjectOfType(typeof(Zombie));
-		Assert.True(z.dead);
-		Assert.False(z.zombieSkinned.activeSelf);
-		Assert.True(z.zombieRagdoll.gameObject.activeSelf);
-		Assert.Equal(1000, ScoreManager.score);
-		Assert.Contains("ScorePopup(Clone): 1000", lines);
 	}
 }

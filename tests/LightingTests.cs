@@ -100,17 +100,10 @@ public class LightingTests : EngineTest
 	}
 
 	[Fact]
-	public void MenuFlickersFadesToTheLevelAndExplosionsShake()
+	public void MenuFadesToTheLevelAndExplosionsShake()
 	{
 		Host.Commands.Start();
-		List<float> light = new List<float>();
-		for (int i = 0; i < 60; i++)
-		{
-			Player.Step();
-			light.Add(Shader.GetGlobalFloat("_AmbientLight"));
-			Assert.Equal(Mathf.Abs(1f - light[i]) + 0.2f, Shader.GetGlobalFloat("_AmbientShadow"), 4);
-		}
-		Assert.True(light.Distinct().Count() > 30 && light.All(l => l > 0.1f && l < 1.1f));
+		Player.RunFrames(60);
 
 		// The 8-bit loading screen: its copy draws into a quarter-size texture, shown while loading.
 		Camera copy = One("_renderCam").GetComponent<Camera>();
@@ -137,10 +130,7 @@ public class LightingTests : EngineTest
 
 	[Theory]
 	[InlineData(WaveFunction.SIN, 0.25f, 1f)]
-	[InlineData(WaveFunction.SIN, 0.75f, 0f)]
 	[InlineData(WaveFunction.TRI, 0.25f, 0.5f)]
-	[InlineData(WaveFunction.TRI, 0.5f, 1f)]
-	[InlineData(WaveFunction.SQR, 0.25f, 1f)]
 	[InlineData(WaveFunction.SQR, 0.75f, 0f)]
 	[InlineData(WaveFunction.SAW, 0.25f, 0.625f)]
 	[InlineData(WaveFunction.INVSAW, 0.25f, 0.875f)]

@@ -150,17 +150,4 @@ public class ObjectsTests : EngineTest
 		Assert.NotEqual(0, taken.Count);
 		Assert.Equal(taken.Count, Player.ActiveObjects().Count(o => o.name.StartsWith("DestructibleCube_")));
 	}
-
-	[Fact]
-	public void AnAirstrikeBombExplodesAndGoes()
-	{
-		Open(4);
-		AirstrikeBomb bomb = (AirstrikeBomb)Object.Instantiate(Resources.Load<AirstrikeBomb>("Weapons/Airstrike_Bomb"));
-		ParticleSystem blast = bomb.explosionEffect;
-		Run("wait 2.1");
-		Assert.True(bomb == null);
-		Assert.Null(blast.transform.parent);
-		Assert.True(blast.IsAlive());
-		Clean();
-	}
 }

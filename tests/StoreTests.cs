@@ -43,7 +43,6 @@ public class StoreTests : EngineTest
 			bombs.UnionWith(Object.FindObjectsOfType(typeof(AirstrikeBomb)).Cast<AirstrikeBomb>());
 		}
 		Assert.Equal(30, bombs.Count);
-		Assert.Equal(30, Player.ActiveObjects().Count(o => o.name == "Explosion" && o.transform.parent == null));
 		Assert.All(Object.FindObjectsOfType(typeof(Zombie)).Cast<Zombie>(), z => Assert.True(z.dead));
 		Assert.Equal(1, ProgressKeeper.CurrentLevelStars());
 

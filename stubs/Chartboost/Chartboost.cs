@@ -29,12 +29,11 @@ namespace ChartboostSDK
 	public class CBSettings
 	{
 		public static readonly CBSettings Instance = new CBSettings();
-		public string iOSAppId, iOSAppSecret, androidAppId, androidAppSecret;
 
-		public void SetIOSAppId(string id) { iOSAppId = id; }
-		public void SetIOSAppSecret(string secret) { iOSAppSecret = secret; }
-		public void SetAndroidAppId(string id) { androidAppId = id; }
-		public void SetAndroidAppSecret(string secret) { androidAppSecret = secret; }
+		public void SetIOSAppId(string id) { }
+		public void SetIOSAppSecret(string secret) { }
+		public void SetAndroidAppId(string id) { }
+		public void SetAndroidAppSecret(string secret) { }
 	}
 
 	public class Chartboost : MonoBehaviour

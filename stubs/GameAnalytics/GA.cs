@@ -31,7 +31,6 @@ public static class GA_Queue
 	{
 		public Hashtable Parameters;
 		public GA_Submit.CategoryType Type;
-		public bool Stack;
 	}
 
 	// Every event added, in order (tests read it).
@@ -39,7 +38,7 @@ public static class GA_Queue
 
 	public static void AddItem(Hashtable parameters, GA_Submit.CategoryType type, bool stack)
 	{
-		Items.Add(new Item { Parameters = parameters, Type = type, Stack = stack });
+		Items.Add(new Item { Parameters = parameters, Type = type });
 		Player.Print("GameAnalytics: " + type + " {" + string.Join(", ", parameters.Cast<DictionaryEntry>().Select(e => e.Key + "=" + e.Value).OrderBy(s => s, System.StringComparer.Ordinal)) + "}");
 	}
 }

@@ -233,13 +233,13 @@ namespace UnityEngine
 				Notify(k.b, "OnTrigger" + phase, k.a);
 				return;
 			}
-			Notify(k.a, "OnCollision" + phase, Make(k, k.a, k.b, 1f));
-			Notify(k.b, "OnCollision" + phase, Make(k, k.b, k.a, -1f));
+			Notify(k.a, "OnCollision" + phase, Make(k, k.b, 1f));
+			Notify(k.b, "OnCollision" + phase, Make(k, k.a, -1f));
 		}
 
-		static Collision Make(Contact k, Collider me, Collider other, float sign)
+		static Collision Make(Contact k, Collider other, float sign)
 		{
-			ContactPoint cp = new ContactPoint { point = k.point, normal = k.normal * sign, thisCollider = me, otherCollider = other };
+			ContactPoint cp = new ContactPoint { point = k.point, normal = k.normal * sign };
 			return new Collision { collider = other, rigidbody = other.attachedRigidbody, impactForceSum = k.normal * (k.impulse * sign), contacts = new ContactPoint[] { cp } };
 		}
 
