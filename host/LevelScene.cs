@@ -41,7 +41,19 @@ namespace Host
 			managers.AddComponent<ScoreManager>().scoreDisplay = Resources.Load<RecycleableObject>("UI/ScorePopup");
 			managers.AddComponent<DestructionManager>().maxActiveCubes = 20;
 			managers.AddComponent<ObjectManager>();
-			managers.AddComponent<LightingManager>().blurShader = Shader.Find("Hidden/FastBlur");
+			LightingManager lighting = managers.AddComponent<LightingManager>();
+			lighting.blurShader = Shader.Find("Hidden/FastBlur");
+			// The depth lit: from the camera (z -10) to past the level files' backdrop (z 25 to 30).
+			lighting.cameraStart = -10f;
+			lighting.backgroundStart = 20f;
+			lighting.backgroundEnd = 35f;
+			lighting.ambientLight = new Color(0.6f, 0.6f, 0.7f, 1f);
+			lighting.shadowColor = new Color(0.2f, 0.2f, 0.3f, 1f);
+			// The sun from the upper left: platforms marked "shadow" cast into the shadow map taken along the object's forward.
+			lighting.directionalLighting = true;
+			lighting.directionalAngle = new Vector3(0.5f, -1f, 1f);
+			lighting.directionalColor = new Color(1f, 0.95f, 0.8f, 1f);
+			managers.transform.forward = lighting.directionalAngle;
 
 			// The reticle and the laser preview's line (a template the controller copies per bounce).
 			LineRenderer line = new GameObject("Laser").AddComponent<LineRenderer>();

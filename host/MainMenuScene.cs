@@ -21,10 +21,11 @@ namespace Host
 			cam.orthographicSize = 1f;
 			cam.farClipPlane = 20f;
 			camGo.AddComponent<UICamera>().eventReceiverMask = 1 << UI;
-			Camera loading = Make("LoadingCamera", null, 0, 0).AddComponent<Camera>();
-			loading.cullingMask = 0;
+			Camera loading = Make("LoadingCamera", null, -5000, 0).AddComponent<Camera>();
+			loading.cullingMask = 1 << 26;
 			loading.gameObject.AddComponent<LoadingCamera>();
-			loading.gameObject.AddComponent<Filter8Bit>(); // the loading screen in 8-bit (a static camera no input goes through)
+			loading.gameObject.AddComponent<Filter8Bit>(); // the loading screen in 8-bit (a static camera far off, no input goes through)
+			Make("LoadingScreen", loading.transform, 0, 0, 1f, 26).AddComponent<MeshRenderer>().sharedMaterial = Mat("Loading"); // its placeholder picture, on a layer of its own
 			GameObject metro = Make("MetroResize", null, 0, 0); // the Windows resize cover: removes itself here
 			metro.AddComponent<Camera>().enabled = false;
 			metro.AddComponent<MetroResize>();

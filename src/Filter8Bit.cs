@@ -15,6 +15,8 @@ public class Filter8Bit : MonoBehaviour
 		//create a render camera copying this camera
 		Camera renderCam = new GameObject("_renderCam").AddComponent<Camera>();
 		renderCam.CopyFrom(camera);
+		// A child of this camera, so it lasts as long as this camera does (also across scene loads).
+		renderCam.transform.parent = transform;
 		// Renders before this camera, which draws nothing itself once its mask is cleared.
 		renderCam.depth = -10;
 

@@ -41,6 +41,12 @@ public class LightingTests : EngineTest
 		AssertBaked();
 		Assert.Equal(960, Shader.GetGlobalTexture("_BackgroundBake").width);
 		Assert.Equal(240, Shader.GetGlobalTexture("_BackgroundLights").width);
+		// The directional shadow pass ran; the dust and weather textures and the lights' shaders are there.
+		Assert.NotEqual(Vector4.zero, Shader.GetGlobalVector("_directionalLightAngle"));
+		Assert.NotNull(Shader.GetGlobalTexture("_ScreenDust"));
+		Assert.NotNull(Shader.GetGlobalTexture("_WeatherTex"));
+		Assert.All(LevelReader.levelObjects.Values.OfType<Pointlight>(), p => Assert.NotNull(p.lightRenderer.sharedMaterial.shader));
+		Assert.NotNull(One("Lightshaft").renderer.sharedMaterial.shader);
 		Assert.Equal(new Color(1f, 0.9f, 0.6f, 0.5f), One("Lightshaft").renderer.sharedMaterial.GetColor("_lightColor"));
 		List<Color> flicker = new List<Color>();
 		for (int i = 0; i < 30; i++) { Player.Step(); flicker.Add(LightColor("Pointlight_Dynamic")); }
@@ -112,9 +118,10 @@ public class LightingTests : EngineTest
 		}
 		Assert.True(light.Distinct().Count() > 30 && light.All(l => l > 0.1f && l < 1.1f));
 
-		// The 8-bit loading screen: its copy draws into a quarter-size texture, shown while loading.
+		// The 8-bit loading screen: its copy draws its picture into a quarter-size texture, shown while loading.
 		Camera copy = One("_renderCam").GetComponent<Camera>();
 		Assert.Equal(0, One("LoadingCamera").GetComponent<Camera>().cullingMask);
+		Assert.Contains(Player.ActiveObjects(), o => o.GetComponent<Renderer>() != null && (copy.cullingMask & 1 << o.layer) != 0);
 		Assert.Equal(new[] { 240, 160 }, new[] { copy.targetTexture.width, copy.targetTexture.height });
 		Run("tap Play", "wait 1", "tap ThemeLab", "wait 1", "tap 1", "wait 0.25");
 		Material fade = One("_transitionPlane").renderer.sharedMaterial;
@@ -124,6 +131,11 @@ public class LightingTests : EngineTest
 		Assert.Null(Graphics.blitTarget);
 		Run("wait 0.2");
 		Assert.InRange(One("_transitionPlane").renderer.sharedMaterial.GetColor("_Color").r, 0.2f, 0.8f);
+		// The next loading screen, back to the menu, comes from the same live copy.
+		Run("wait 3", "tap Pause", "wait 1", "tap Exit");
+		while (lines.Count(l => l == "scene loaded: MainMenu") < 2) Player.Step();
+		Assert.True(copy);
+		Assert.Same(copy.targetTexture, Graphics.blitSource);
 
 		// A shot at the barrel of Lab_19 explodes it: the camera shakes, then settles back.
 		Player.Reset(Directory.CreateTempSubdirectory().FullName);
