@@ -170,7 +170,7 @@ namespace Host
 			panel.dragPanel = Make("List", go.transform, 0, 0).AddComponent<UIDraggablePanel>();
 			panel.achievementGrid = Make("Grid", panel.dragPanel.transform, -300, 200).AddComponent<UIGrid>();
 			panel.achievementGrid.arrangement = UIGrid.Arrangement.Vertical;
-			panel.achievementGrid.cellHeight = 90f;
+			panel.achievementGrid.cellHeight = 38f; // all 14 entries on the 640-high screen
 			GameObject entry = Make("Achievement", go.transform, 0, 0);
 			AchievementDisplay d = panel.achievement = entry.AddComponent<AchievementDisplay>();
 			d.incompleteIcon = Label(Make("Incomplete", entry.transform, -60, 0), "[ ]").gameObject;
@@ -195,7 +195,7 @@ namespace Host
 			b.backgrounds = new GameObject[6];
 			for (int i = 0; i < 6; i++) (b.backgrounds[i] = Make("Background", go.transform, 0, 0, 1f, 0)).AddComponent<MeshRenderer>();
 			b.stars = new GameObject[3];
-			for (int i = 0; i < 3; i++) b.stars[i] = Label(Make("Star", go.transform, i * 30 - 30, -40, -1f, 0), "*").gameObject;
+			for (int i = 0; i < 3; i++) (b.stars[i] = Label(Make("Star", go.transform, i * 30 - 30, -40, -1f, 0), "*").gameObject).SetActive(false);
 			b.unlockedMaterial = unlocked;
 			b.lockedMaterial = locked;
 			return b;

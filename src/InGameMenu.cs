@@ -353,6 +353,7 @@ public class InGameMenu : MonoBehaviour
 			// The prompt closes and unpauses before the strike is called, so the strike plays out
 			// at normal speed.
 			LevelManager.Airstrike(0.25f);
+			SetAirstrikeDisplay();
 		}
 		else
 		{
@@ -929,11 +930,9 @@ public class InGameMenu : MonoBehaviour
 
 			//set appropriate num of stars
 			int stars				= ProgressKeeper.CurrentLevelStars();
-			// Star slots from the earned count up to three are hidden. They are never reactivated
-			// in this class.
-			for (int i = stars; i < 3; i++)
+			for (int i = 0; i < 3; i++)
 			{
-				_instance.pauseStars[i].SetActive(false);
+				_instance.pauseStars[i].SetActive(i < stars);
 			}
 			
 			//stop scoring

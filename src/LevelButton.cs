@@ -60,6 +60,9 @@ public class LevelButton : MonoBehaviour
 		//If there's no stats, then it's just a normal test level we don't save. Leave the star area blank.
 		if(levelStats == null)
 		{
+			lockIcon.gameObject.SetActive(false);
+			for(var i = 0; i < stars.Length; i++)
+				stars[i].SetActive(false);
 			return;
 		}
 		

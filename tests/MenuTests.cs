@@ -65,11 +65,18 @@ public class MenuTests : EngineTest
 		Run("down -1.44 0", "wait 0.2", "up", "wait 1");
 		Assert.Equal(0, Menu.themePanel.selectedIndex);
 		ProgressKeeper.themeStats[1][0].SetStars(2);
+		ProgressKeeper.themeStats[1][15].SetStars(3);
 		Run("tap ThemeLab", "wait 1", "show");
 		Assert.Equal(1280f, Screen, 1);
 		Assert.Contains("Number: 1", lines);
 		Assert.Equal(14, lines.Count(l => l == "Lock: locked"));
 		Assert.Equal(2, lines.Count(l => l == "Star: *"));
+		// City's second page after Lab's: slots 16-30 have no level, so no stars or locks.
+		ProgressKeeper.UnlockTheme(2);
+		Run("tap Back", "wait 1", "down 0.5 -0.2", "move -1.2 -0.2", "up", "wait 1", "tap ThemeCity", "wait 1", "down 1.44 0", "wait 1", "up", "wait 1", "show");
+		Assert.Contains("Number: 30", lines);
+		Assert.DoesNotContain("Lock: locked", lines);
+		Assert.DoesNotContain("Star: *", lines);
 		Run("tap Back", "wait 1", "key Escape", "wait 1");
 		Assert.Equal(0f, Screen, 1);
 	}

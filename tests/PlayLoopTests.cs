@@ -126,8 +126,13 @@ public class PlayLoopTests : EngineTest
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Same(LevelManager.shots[0], LevelManager.nextShot);
 		lines.Clear();
-		Run("show", "tap Pause", "wait 1", "tap Exit", "wait 2", "show");
+		Run("show");
 		Assert.Equal(3, lines.Count(l => l == "ShotIcon: shot"));
+		// A 3-star win after the 0-star pause: the next pause shows all three.
+		Run("down 3 -5", "up", "wait 8", "tap AchievementPopup", "wait 1", "tap AchievementPopup", "wait 1", "tap Replay", "wait 1");
+		lines.Clear();
+		Run("tap Pause", "wait 1", "show", "tap Exit", "wait 2", "show");
+		Assert.Equal(3, lines.Count(l => l.StartsWith("PauseStar")));
 		Assert.Contains("scene: MainMenu", lines);
 		Assert.Contains("Number: 1", lines);
 	}

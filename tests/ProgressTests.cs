@@ -79,12 +79,12 @@ public class ProgressTests : EngineTest
 		{
 			lines.Clear();
 			Run("tap Achievements", "wait 1", "show");
-			Assert.Equal(1, lines.Count(l => l == "Complete: [x]"));
+			Assert.Equal(ProgressKeeper.achievements.Length, lines.Count(l => l.StartsWith("AchievementName: ")));
+			Assert.Equal(2, lines.Count(l => l == "Complete: [x]"));
 			Assert.Contains("Description: killed a zombie", lines);
 			Assert.Contains("Description: kill 100 zombies", lines);
 			Transform grid = ((AchievementPanel)Object.FindObjectOfType(typeof(AchievementPanel))).achievementGrid.transform;
 			Assert.Equal(ProgressKeeper.achievements.Length, grid.childCount);
-			Assert.True(grid.GetChild(11).GetComponent<AchievementDisplay>().completeIcon.activeSelf);
 			Assert.Equal(0.01f, grid.GetChild(1).GetComponent<AchievementDisplay>().progressBar.transform.localScale.x);
 			Player.Reset(dir);
 			Player.Output = lines.Add;

@@ -48,7 +48,10 @@ public class StoreTests : EngineTest
 		Assert.Equal(1, ProgressKeeper.CurrentLevelStars());
 
 		// Again with none left: the store over the paused level, and play goes on when it closes.
-		Run("wait 2", "tap AchievementPopup", "wait 1", "tap Replay", "wait 2", "tap Airstrike", "wait 0.5", "show");
+		lines.Clear();
+		Run("wait 2", "tap AchievementPopup", "wait 1", "tap Replay", "wait 2", "show");
+		Assert.DoesNotContain(lines, l => l.StartsWith("AirstrikeCount"));
+		Run("tap Airstrike", "wait 0.5", "show");
 		Assert.Contains("StoreCounts: airstrikes: 0   refills: 2   (store unavailable)", lines);
 		Assert.Equal(InGameMenu.MIN_TIME_SCALE, Time.timeScale);
 		Run("tap StoreBack", "wait 0.5");
