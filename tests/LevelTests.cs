@@ -74,6 +74,14 @@ public class LevelTests : EngineTest
 		Run("wait 2");
 		Assert.Equal(1, Count("projectile escaped!"));
 
+		// Lab_10: off the ground, under the merged platform and down again, each bounce counted once.
+		StaticData.SetLevel(1, 9);
+		Player.LoadScene(1);
+		Run("wait 3", "down -6 -7", "up", "wait 0.6");
+		Assert.True(Shot().GetComponent<Rigidbody>().velocity.y < 0f);
+		Run("wait 0.5");
+		Assert.Null(Shot());
+
 		// With one bounce allowed the ground ends the shot.
 		LevelManager.nextShot.maxBounceCount = 1;
 		Run("down -6 -7", "up", "wait 0.25");
@@ -86,7 +94,7 @@ public class LevelTests : EngineTest
 	public void ShotThroughTheZombieKillsIt()
 	{
 		StartLab1("3");
-		Run("down 3 -5", "up", "wait 0.6", "show");
+		Run("down 3 -6", "up", "wait 0.6", "show");
 		Zombie z = (Zombie)Object.FindObjectOfType(typeof(Zombie));
 		Assert.True(z.dead);
 		Assert.False(z.zombieSkinned.activeSelf);

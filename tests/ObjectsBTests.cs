@@ -54,7 +54,7 @@ public class ObjectsBTests : EngineTest, System.IDisposable
 		Assert.Equal(12, Find<SteamSwitch>(14).GetSaveData()["vent"]);
 		Fire(-6, 1);
 		Fire(7.5f, -4.5f);
-		Fire(2, -5.6f);
+		Fire(2, -6.5f);
 		Run("wait 1");
 		List();
 		Assert.False(Find<SteamVent>(12).on);
@@ -88,7 +88,7 @@ public class ObjectsBTests : EngineTest, System.IDisposable
 		Assert.Contains("SnowRamp (6.00, -7.00, 0.00) layer 13", lines);
 
 		Open(12);
-		Fire(4, 1);
+		Fire(4, -1);
 		Cage cage = Find<Cage>(10);
 		Assert.Equal(cage.rigidbody, Find<Zombie>(4).zombieRagdoll.GetComponent<FixedJoint>().connectedBody);
 		float first = cage.transform.eulerAngles.z;
@@ -121,14 +121,14 @@ public class ObjectsBTests : EngineTest, System.IDisposable
 		Assert.True(woken.zombieSkinned.activeSelf);
 		Assert.False(woken.batAsleep.gameObject.activeSelf);
 		Assert.NotEqual(new Vector3(2f, 0f, 0f), woken.transform.position);
-		Fire(6, 1);
+		Fire(5, -1.3f);
 		Assert.True(woken.dead);
 		Assert.Equal(2, ProgressKeeper.batsKilled);
 
 		Open(15);
 		Bat bat = Find<Bat>(10);
 		Assert.False(bat.zombieSkinned.activeSelf);
-		Fire(4, 4);
+		Fire(4, 2);
 		Run("wait 1");
 		Assert.True(bat.zombieSkinned.activeSelf && !bat.dead);
 		Assert.NotEqual(new Vector3(4f, 1f, 0f), bat.transform.position);

@@ -36,7 +36,7 @@ public class ObjectsTests : EngineTest
 	public void ShotsBreakWallsCubesSnowmenAndBallStacks()
 	{
 		Open(2);
-		Run("down -1 -4.1", "up", "wait 2");
+		Run("down -1 -4.5", "up", "wait 2");
 		List<Vector3> blocks = Listed("DestructibleBlock");
 		Assert.Equal(3, blocks.Count);
 		Assert.Contains(blocks, b => b.y < -4.3f && b.y > -4.7f);
@@ -62,7 +62,7 @@ public class ObjectsTests : EngineTest
 		Run("down -4 -6", "up", "wait 1");
 		Assert.Empty(Listed("ExplosiveBarrel"));
 		Assert.Single(Listed("Ragdoll"));
-		Run("down 5 -5", "up", "wait 1.5");
+		Run("down 5 -6.5", "up", "wait 1.5");
 		Assert.Empty(Listed("DestructibleSheild"));
 		Assert.True(Listed("Debris")[0].y < -6f);
 		Run("down 7 -6.5", "up", "wait 1");

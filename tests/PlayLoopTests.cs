@@ -34,7 +34,7 @@ public class PlayLoopTests : EngineTest
 	public void ShotKillsZombieWithHeadshotScoreAndStats()
 	{
 		PlayLab1();
-		Run("down 3 -3.6", "up", "wait 0.9", "show");
+		Run("down 3 -4.9", "up", "wait 0.9", "show");
 		Assert.Contains("ScorePopup(Clone): HEADSHOT!\\n2000", lines);
 		Assert.Contains("Score: 2,000", lines);
 		Zombie z = Zombies()[0];
@@ -61,7 +61,7 @@ public class PlayLoopTests : EngineTest
 	public void WinShowsScoreStarsAndKeepsThemAcrossRestart()
 	{
 		PlayLab1();
-		Run("down 3 -5", "up", "wait 8", "show");
+		Run("down 3 -6", "up", "wait 8", "show");
 		Assert.Contains("CompleteMessage: New High Score!", lines);
 		Assert.Contains("CompleteScore: 7,000", lines);
 		Assert.Equal(3, lines.Count(l => l.StartsWith("CompleteStar")));
@@ -81,7 +81,7 @@ public class PlayLoopTests : EngineTest
 	{
 		PlayLab1();
 		// Second shot: 1000 and one unused shot, two stars.
-		Run("down -14 6", "up", "wait 1", "down 3 -5", "up", "wait 6");
+		Run("down -14 6", "up", "wait 1", "down 3 -6", "up", "wait 6");
 		Assert.Equal(4000, ProgressKeeper.CurrentLevelHighScore());
 		Assert.Equal(2, ProgressKeeper.CurrentLevelStars());
 		Run("tap AchievementPopup", "wait 1", "tap AchievementPopup", "wait 1", "tap Replay", "wait 1");
@@ -89,7 +89,7 @@ public class PlayLoopTests : EngineTest
 		Assert.Same(LevelManager.shots[0], LevelManager.nextShot);
 		// Third shot: one star, lower score: neither kept.
 		lines.Clear();
-		Run("down -14 6", "up", "wait 1", "down -14 6", "up", "wait 1", "down 3 -5", "up", "wait 6", "show");
+		Run("down -14 6", "up", "wait 1", "down -14 6", "up", "wait 1", "down 3 -6", "up", "wait 6", "show");
 		Assert.Contains("CompleteMessage: Level Complete!", lines);
 		Assert.Contains("CompleteScore: 1,000", lines);
 		Assert.Equal(1, lines.Count(l => l.StartsWith("CompleteStar")));
@@ -103,7 +103,7 @@ public class PlayLoopTests : EngineTest
 		ProgressKeeper.Initialize();
 		for (int i = 1; i < 17; i++) ProgressKeeper.themeStats[1][i].SetStars(3);
 		PlayLab1();
-		Run("down 3 -5", "up", "wait 8", "show");
+		Run("down 3 -6", "up", "wait 8", "show");
 		Assert.Contains("ProgressText: You unlocked a new chapter!", lines);
 		Assert.True(ProgressKeeper.themeStats[1][1].unlocked && ProgressKeeper.themeStats[2].unlocked);
 		Run("tap AchievementPopup", "wait 1", "tap AchievementPopup", "wait 1", "tap Next", "wait 3");

@@ -147,7 +147,7 @@ namespace UnityEngine
 		internal override Vector3 LocalCenter { get { return M != null ? M.bounds.center : Vector3.zero; } }
 		internal override Vector3 LocalSize { get { return M != null ? M.bounds.size : Vector3.zero; } }
 
-		// Rays test the triangles (both faces, normal toward the ray); sphere casts and contacts use the box.
+		// Rays test the triangles' front faces only, as Unity's do; sphere casts and contacts use the box.
 		internal override bool Cast(Ray ray, float maxDistance, float inflate, out RaycastHit hit)
 		{
 			hit = new RaycastHit();
@@ -161,7 +161,7 @@ namespace UnityEngine
 			{
 				Vector3 a = v[tri[i]], e1 = v[tri[i + 1]] - a, e2 = v[tri[i + 2]] - a, p = Vector3.Cross(ld, e2), s = lo - a, q = Vector3.Cross(s, e1);
 				float det = Vector3.Dot(e1, p);
-				if (Mathf.Abs(det) < 1e-9f) continue;
+				if (det < 1e-9f) continue;
 				float u = Vector3.Dot(s, p) / det, w = Vector3.Dot(ld, q) / det, t = Vector3.Dot(e2, q) / det;
 				if (u < 0f || w < 0f || u + w > 1f || t < 0f || t > best) continue;
 				best = t;
@@ -170,7 +170,6 @@ namespace UnityEngine
 			if (at < 0) return false;
 			Vector3 o = transform.TransformPoint(v[tri[at]]);
 			Vector3 n = Vector3.Cross(transform.TransformPoint(v[tri[at + 1]]) - o, transform.TransformPoint(v[tri[at + 2]]) - o).normalized;
-			if (Vector3.Dot(n, ray.direction) > 0f) n = -n;
 			hit = new RaycastHit { point = ray.GetPoint(best), normal = n, distance = best, collider = this };
 			return true;
 		}
