@@ -99,6 +99,9 @@ public class LevelTests : EngineTest
 		Assert.True(z.dead);
 		Assert.False(z.zombieSkinned.activeSelf);
 		Assert.True(z.zombieRagdoll.gameObject.activeSelf);
+		// The near arm is torn from its joint; the bloody material is on the body's renderers.
+		Assert.Equal(new[] { false, true }, z.zombieRagdoll.arms.Select(a => a.GetComponent<FixedJoint>() != null));
+		Assert.Equal(4, z.zombieRagdoll.renderers.Count(r => r.sharedMaterial == z.zombieRagdoll.bloodyMaterial));
 		Assert.Equal(1000, ScoreManager.score);
 		Assert.Contains("ScorePopup(Clone): 1000", lines);
 	}

@@ -183,6 +183,7 @@ public class LightingTests : EngineTest
 				Run("tap ThemeLab", "wait 1", "tap 1", "wait 3");
 				Assert.Equal(size, Camera.main.orthographicSize);
 				Zombie z = (Zombie)Object.FindObjectOfType(typeof(Zombie));
+				Assert.Equal("Zombie" + tier, z.GetComponent<ZombieMaterialSwap>().mainRenderers[0].sharedMaterial.name);
 				Assert.Equal("Zombie_Bloody" + tier, z.zombieRagdoll.bloodyMaterial.name);
 				Assert.Equal("Zombie_Burn" + tier, z.zombieRagdoll.burnMaterial.name);
 				Assert.DoesNotContain(lines, l => l.StartsWith("Exception"));

@@ -70,7 +70,7 @@ public class ProgressTests : EngineTest
 	public void LevelWinPopsTheAchievementAndThePanelListsItAcrossRestart()
 	{
 		Host.Commands.Start();
-		Run("tap Play", "wait 1", "tap ThemeLab", "wait 1", "tap 1", "wait 3", "down 3 -5", "up", "wait 8", "show");
+		Run("tap Play", "wait 1", "tap ThemeLab", "wait 1", "tap 1", "wait 3", "down 3 -6", "up", "wait 8", "show");
 		Assert.Contains("AchievementTitle: 'FIRST BLOOD'", lines);
 		Assert.Contains("AchievementText: KILLED A ZOMBIE", lines);
 		Run("tap AchievementPopup", "wait 1", "show", "tap AchievementPopup", "wait 1", "tap Exit", "wait 2", "key Escape", "wait 1", "key Escape", "wait 1");
@@ -86,6 +86,8 @@ public class ProgressTests : EngineTest
 			Assert.Equal(ProgressKeeper.achievements.Length, grid.childCount);
 			Assert.True(grid.GetChild(11).GetComponent<AchievementDisplay>().completeIcon.activeSelf);
 			Assert.Equal(0.01f, grid.GetChild(1).GetComponent<AchievementDisplay>().progressBar.transform.localScale.x);
+			// The body shot from the player's side tore an arm: one of Disarming's 25.
+			Assert.Equal(0.04f, grid.GetChild(5).GetComponent<AchievementDisplay>().progressBar.transform.localScale.x);
 			Player.Reset(dir);
 			Player.Output = lines.Add;
 			Host.Commands.Start();

@@ -134,7 +134,7 @@ namespace UnityEngine
 			return j;
 		}
 
-		// Keeps the joint's follower at its first offset: the kinematic side leads, else the owner; joined dynamic bodies share momentum.
+		// Keeps the joint's follower at its first offset: the kinematic side leads, else the owner, unless it hangs under the other (a limb); joined dynamic bodies share momentum.
 		static void Hold(FixedJoint j, HashSet<long> joined)
 		{
 			Rigidbody a = j.GetComponent<Rigidbody>(), b = j.connectedBody;
@@ -153,8 +153,8 @@ namespace UnityEngine
 			}
 			if (!b.gameObject.activeInHierarchy) return;
 			joined.Add(Key(a, b));
-			bool pivot = Dynamic(b) && (b.constraints & RigidbodyConstraints.FreezePosition) == RigidbodyConstraints.FreezePosition;
-			if (Dynamic(b) && !pivot)
+			bool pivot = Dynamic(b) && (b.constraints & RigidbodyConstraints.FreezePosition) == RigidbodyConstraints.FreezePosition, limb = a.transform.parent == b.transform;
+			if (Dynamic(b) && !pivot && !limb)
 			{
 				Vector3 v = Dynamic(a) ? (a.velocity * a.mass + b.velocity * b.mass) / Mathf.Max(a.mass + b.mass, 1e-6f) : Vector3.zero;
 				a.velocity = Dynamic(a) ? v : a.velocity;
@@ -169,7 +169,7 @@ namespace UnityEngine
 				if (pivot) { b.angularVelocity += Vector3.Cross(r, a.velocity - Vector3.Cross(b.angularVelocity, r)) * (a.mass / (b.mass + a.mass * r.sqrMagnitude)); b.Constrain(); }
 				a.rotation = b.rotation * Quaternion.Inverse(j.relRot);
 				a.position = b.position - a.rotation * j.offset;
-				a.velocity = pivot ? Vector3.Cross(b.angularVelocity, a.position - b.position) : Vector3.zero;
+				a.velocity = pivot ? Vector3.Cross(b.angularVelocity, a.position - b.position) : limb ? b.velocity : Vector3.zero;
 			}
 		}
 
