@@ -133,8 +133,9 @@ public class LevelManager : MonoBehaviour
 
 	public static void Reload()
 	{
-		// Logged before state is reset, so the event records the attempt that is being abandoned.
-		LogFlurryGame();
+		// Logged before state is reset, so the event records the attempt that is being abandoned;
+		// a won attempt is logged by its completion instead.
+		if ( !_winner ) LogFlurryGame();
 		
 		_zombies.Clear();
 		_winner = false;

@@ -9,7 +9,7 @@ using Xunit;
 public class AdsTests : EngineTest
 {
 	static readonly string[] PlayLab1 = { "tap Play", "wait 1", "tap ThemeLab", "wait 1", "tap 1", "wait 3" };
-	static readonly string[] WinLab1 = { "down 3 -5", "up", "wait 6" };
+	static readonly string[] WinLab1 = { "down 3 -6", "up", "wait 6" };
 	int configs;
 
 	// A start of the host on the save folder; url replaces the shipped config download (a file the test wrote, or a missing one).
@@ -25,11 +25,11 @@ public class AdsTests : EngineTest
 		Run("wait 0.1");
 	}
 
-	// A config to download (a new version each time), its interstitial groups given, the rest as shipped.
-	string Config(string interstitial, string placement = "\"startup\": 1")
+	// A config to download (a new version each time), its interstitial groups given, the rest as shipped (or no rewarded-video list).
+	string Config(string interstitial, string placement = "\"startup\": 1", bool incentive = true)
 	{
 		string file = Path.Combine(dir, "config" + ++configs + ".txt");
-		File.WriteAllText(file, "{ \"version\": \"t" + configs + "\", \"interstitial\": [" + interstitial + "], \"incentive\": [{ \"country\": [\"ALL\"], \"networks\": { \"chartboost\": 1 } }], \"placement\": {" + placement + "} }");
+		File.WriteAllText(file, "{ \"version\": \"t" + configs + "\", \"interstitial\": [" + interstitial + "], " + (incentive ? "\"incentive\": [{ \"country\": [\"ALL\"], \"networks\": { \"chartboost\": 1 } }], " : "") + "\"placement\": {" + placement + "} }");
 		return "file://" + file;
 	}
 
@@ -99,6 +99,15 @@ public class AdsTests : EngineTest
 	[Fact]
 	public void ANetworkThatFailsToCacheHandsOnToTheNext()
 	{
+		// No rewarded-video list: out of shots, each fifth missing video is a cache failure with no network to hand on to,
+		// and the pause menu still closes.
+		Start(Config("{ \"country\": [\"ALL\"], \"networks\": { \"chartboost\": 1 } }", incentive: false));
+		Assert.Contains("ERROR reading incentive", lines);
+		Run(PlayLab1);
+		Run("down -14 6", "up", "wait 1", "down -14 6", "up", "wait 1", "down -14 6", "up", "wait 2");
+		for (int i = 0; i < 5; i++) Run("tap Pause", "wait 1", "tap Resume", "wait 1");
+		Assert.Equal(1f, Time.timeScale);
+		lines.Clear();
 		// MoPub has no ad unit id for the placement: nothing loads.
 		Start(Config("{ \"country\": [\"ALL\"], \"networks\": { \"mopub\": 1, \"chartboost\": 0 } }"));
 		Assert.Contains("\"interstitial\":[\"mopub\",\"chartboost\"]", Saved);
@@ -138,6 +147,9 @@ public class AdsTests : EngineTest
 		Assert.Contains("Flurry: characterSwitched {character=1}", lines);
 		Run(WinLab1);
 		Assert.Contains("Flurry: gamePlayed {theme=1, level=0, completed=True, score=7000, stars=3, zombiesKilled=1, zombiesInLevel=1, character=1, airstrike=False, attempts=0}", lines);
+		// Replay after the win: the won attempt is not logged again.
+		Run("wait 2", "tap AchievementPopup", "wait 1", "tap AchievementPopup", "wait 1", "tap Replay", "wait 1");
+		Assert.Equal(1, Count("Flurry: gamePlayed"));
 		lines.Clear();
 		Start();
 		Assert.Equal(0, Count("Flurry: firstRun") + Count("GameAnalytics"));

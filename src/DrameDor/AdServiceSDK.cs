@@ -544,6 +544,12 @@ namespace DrameDor
 		
 		public static void CacheRewardedVideoFailed(string location)
 		{
+			if( instance.incentiveNetwork == null )
+			{
+				Debug.Log("CacheRewardedVideoFailed: incentiveNetwork is null");
+				return;
+			}
+
 			if(instance.incentiveNetwork.IncrementNetwork())
 			{
 				instance.CacheRewardedVideo(location, false);
