@@ -69,6 +69,14 @@ public class LevelTests : EngineTest
 		Run("wait 2");
 		Assert.Equal(1, Count("projectile escaped!"));
 
+		// Lab_10: off the ground, under the merged platform and down again, each bounce counted once.
+		StaticData.SetLevel(1, 9);
+		Player.LoadScene(1);
+		Run("wait 3", "down -6 -7", "up", "wait 0.6");
+		Assert.True(Shot().GetComponent<Rigidbody>().velocity.y < 0f);
+		Run("wait 0.5");
+		Assert.Null(Shot());
+
 		// With one bounce allowed the ground ends the shot.
 		LevelManager.nextShot.maxBounceCount = 1;
 		Run("down -6 -7", "up", "wait 0.25");
