@@ -19,6 +19,15 @@ public abstract class EngineTest
 	protected void Run(params string[] commands)
 	{
 		foreach (string c in commands) Host.Commands.Run(c);
-		Assert.DoesNotContain(lines, l => l.StartsWith("Exception") || l.EndsWith(" is not on screen"));
+		Assert.DoesNotContain(lines, l => l.Contains("Exception") || l.EndsWith(" is not on screen"));
+	}
+
+	// Opens Lab_NN as its level button does, past the start screen.
+	protected void Open(int level, float seconds = 3f)
+	{
+		if (Application.loadedLevelName != "Level") Host.Commands.Start();
+		StaticData.SetLevel(1, level - 1);
+		Application.LoadLevel(1);
+		Player.RunSeconds(seconds);
 	}
 }

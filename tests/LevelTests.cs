@@ -34,7 +34,6 @@ public class LevelTests : EngineTest
 		Assert.Equal("Lab_01", StaticData.currentLevelName);
 		Assert.Equal(3, LevelManager.shots.Length);
 		Assert.Equal(new Vector3(-10f, -7f, 0f), ((PlayerCharacter)Object.FindObjectOfType(typeof(PlayerCharacter))).transform.position);
-		Assert.DoesNotContain(lines, l => l.StartsWith("Exception"));
 	}
 
 	[Fact]
@@ -70,9 +69,8 @@ public class LevelTests : EngineTest
 		Assert.Equal(1, Count("projectile escaped!"));
 
 		// Lab_10: off the ground, under the merged platform and down again, each bounce counted once.
-		StaticData.SetLevel(1, 9);
-		Player.LoadScene(1);
-		Run("wait 3", "down -6 -7", "up", "wait 0.6");
+		Open(10);
+		Run("down -6 -7", "up", "wait 0.6");
 		Assert.True(Shot().GetComponent<Rigidbody>().velocity.y < 0f);
 		Run("wait 0.5");
 		Assert.Null(Shot());

@@ -6,15 +6,6 @@ using Xunit;
 
 public class LightingTests : EngineTest
 {
-	// Lab_NN as its level button opens it, past the start screen.
-	void Open(int level)
-	{
-		Host.Commands.Start();
-		StaticData.SetLevel(1, level - 1);
-		Application.LoadLevel(1);
-		Run("wait 3");
-	}
-
 	static GameObject One(string name) { return Player.ActiveObjects().Single(o => o.name == name); }
 	static float Glow() { return Shader.GetGlobalVector("_bg_Light_Values").w; }
 	static Color LightColor(string name) { return One(name).GetComponent<Pointlight>().lightRenderer.sharedMaterial.GetColor("_lightColor"); }
@@ -31,7 +22,6 @@ public class LightingTests : EngineTest
 	{
 		Assert.DoesNotContain(Player.ActiveObjects(), o => o.layer == 30 || o.layer == 31);
 		Assert.Equal("Hidden/Background_Weather", One("background").GetComponent<MeshRenderer>().sharedMaterial.shader.name);
-		Assert.DoesNotContain(lines, l => l.StartsWith("Exception"));
 	}
 
 	[Fact]
@@ -188,7 +178,6 @@ public class LightingTests : EngineTest
 				Assert.Equal("Zombie" + tier, z.GetComponent<ZombieMaterialSwap>().mainRenderers[0].sharedMaterial.name);
 				Assert.Equal("Zombie_Bloody" + tier, z.zombieRagdoll.bloodyMaterial.name);
 				Assert.Equal("Zombie_Burn" + tier, z.zombieRagdoll.burnMaterial.name);
-				Assert.DoesNotContain(lines, l => l.StartsWith("Exception"));
 			}
 		}
 		finally

@@ -25,7 +25,7 @@ public class MenuTests : EngineTest
 		lines.Clear();
 		bool go = true;
 		foreach (string c in commands) go &= Commands.Run(c);
-		Assert.Null(lines.FirstOrDefault(l => l.StartsWith("Exception") || l.EndsWith(" is not on screen")));
+		Assert.Null(lines.FirstOrDefault(l => l.Contains("Exception") || l.EndsWith(" is not on screen")));
 		return go;
 	}
 

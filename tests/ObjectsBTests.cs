@@ -2,23 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-public class ObjectsBTests : EngineTest, System.IDisposable
+public class ObjectsBTests : EngineTest
 {
-	// A run that prints an exception is broken.
-	public void Dispose()
-	{
-		Assert.DoesNotContain(lines, l => l.Contains("Exception"));
-	}
-
-	// Opens Lab_NN as its level button does, past the start screen.
-	void Open(int level)
-	{
-		Host.Commands.Start();
-		StaticData.SetLevel(1, level - 1);
-		Application.LoadLevel(1);
-		Run("wait 2");
-	}
-
 	void List()
 	{
 		lines.Add("--");
@@ -113,7 +98,8 @@ public class ObjectsBTests : EngineTest, System.IDisposable
 	[Fact]
 	public void BatsWakeFlyAndDie()
 	{
-		Open(14);
+		// The bats fly from the start: two seconds in, one is in the line of fire.
+		Open(14, 2f);
 		Fire(0, 5);
 		Assert.True(Find<Bat>(12).dead);
 		// The ball dropped through the sleeping bat's trigger woke it; it flies its path back and forth.

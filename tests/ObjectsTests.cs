@@ -6,15 +6,6 @@ using Xunit;
 
 public class ObjectsTests : EngineTest
 {
-	// Opens Lab_NN as its level button does, past the start screen.
-	void Open(int level)
-	{
-		if (Application.loadedLevelName != "Level") Host.Commands.Start();
-		StaticData.SetLevel(1, level - 1);
-		Application.LoadLevel(1);
-		Run("wait 3");
-	}
-
 	// Positions `list` prints for objects of that name.
 	List<Vector3> Listed(string name)
 	{
@@ -25,11 +16,6 @@ public class ObjectsTests : EngineTest
 			string[] p = l.Substring(name.Length + 2, l.LastIndexOf(")") - name.Length - 2).Split(", ");
 			return new Vector3(float.Parse(p[0], CultureInfo.InvariantCulture), float.Parse(p[1], CultureInfo.InvariantCulture), 0f);
 		}).ToList();
-	}
-
-	void Clean()
-	{
-		Assert.DoesNotContain(lines, l => l.StartsWith("Exception"));
 	}
 
 	[Fact]
@@ -44,6 +30,10 @@ public class ObjectsTests : EngineTest
 		Run("down -5 -6.5", "up", "wait 1");
 		Assert.True(Listed("DestructibleCube")[0].x > -4f);
 		Assert.NotEmpty(Listed("DestructibleCube_19"));
+		// Every pooled cube the manager hands out is in play.
+		var taken = (System.Collections.ICollection)typeof(DestructionManager).GetField("activeCubes", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+		Assert.NotEmpty(taken);
+		Assert.Equal(taken.Count, Player.ActiveObjects().Count(o => o.name.StartsWith("DestructibleCube_")));
 
 		Open(3);
 		Run("down -6 -6", "up", "wait 1");
@@ -52,7 +42,6 @@ public class ObjectsTests : EngineTest
 		Run("down 0 -5", "up", "wait 1");
 		Assert.Null(Object.FindObjectOfType(typeof(Snowman)));
 		Assert.True(Listed("SnowBase")[0].x > 0.2f);
-		Clean();
 	}
 
 	[Fact]
@@ -77,7 +66,6 @@ public class ObjectsTests : EngineTest
 		Run("wait 2");
 		Assert.Empty(Listed("Dynamite"));
 		Assert.Equal(2, Listed("Ragdoll").Count);
-		Clean();
 	}
 
 	[Fact]
@@ -105,7 +93,6 @@ public class ObjectsTests : EngineTest
 		Run("wait 2");
 		Assert.Equal(3, Listed("Ragdoll").Count);
 		Assert.True(LevelManager.winner);
-		Clean();
 	}
 
 	[Fact]
@@ -122,7 +109,6 @@ public class ObjectsTests : EngineTest
 		Run("wait 1");
 		Assert.Equal(burned + 1, ProgressKeeper.zombiesBurned);
 		Assert.True(LevelManager.winner);
-		Clean();
 	}
 
 	[Fact]
@@ -138,16 +124,5 @@ public class ObjectsTests : EngineTest
 		Assert.True(barrels[1].gameObject.activeSelf);
 		Run("wait 0.1");
 		Assert.False(barrels[1].gameObject.activeSelf);
-		Clean();
-	}
-
-	[Fact]
-	public void EveryPooledCubeTheManagerHandsOutIsInPlay()
-	{
-		Open(2);
-		Run("down -5 -6.5", "up", "wait 1");
-		var taken = (System.Collections.ICollection)typeof(DestructionManager).GetField("activeCubes", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-		Assert.NotEqual(0, taken.Count);
-		Assert.Equal(taken.Count, Player.ActiveObjects().Count(o => o.name.StartsWith("DestructibleCube_")));
 	}
 }

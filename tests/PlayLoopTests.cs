@@ -16,15 +16,6 @@ public class PlayLoopTests : EngineTest
 		Run("tap Play", "wait 1", "tap ThemeLab", "wait 1", "tap 1", "wait 3");
 	}
 
-	// Lab_16: an explosive shot, two zombies near where it lands and one far off.
-	void PlayLab16()
-	{
-		Run("wait 0.1");
-		StaticData.SetLevel(1, 15);
-		Player.LoadScene(1);
-		Run("wait 3");
-	}
-
 	static Zombie[] Zombies()
 	{
 		return Object.FindObjectsOfType(typeof(Zombie)).Cast<Zombie>().OrderBy(z => z.transform.position.x).ToArray();
@@ -46,7 +37,8 @@ public class PlayLoopTests : EngineTest
 	[Fact]
 	public void ExplosionKillsTheZombiesInItsRadius()
 	{
-		PlayLab16();
+		// Lab_16: an explosive shot, two zombies near where it lands and one far off.
+		Open(16);
 		Run("down 0.5 -7", "up", "wait 1");
 		Zombie[] z = Zombies();
 		Assert.True(z[0].dead && z[1].dead);
@@ -140,7 +132,7 @@ public class PlayLoopTests : EngineTest
 	[Fact]
 	public void RetryRebuildsTheLevelWithPoolsFreed()
 	{
-		PlayLab16();
+		Open(16);
 		Run("down 0.5 -7", "up", "wait 0.6", "tap Pause", "wait 1");
 		GameObject popup = GameObject.Find("ScorePopup(Clone)");
 		Run("tap Retry", "wait 1");
