@@ -8,7 +8,6 @@ using Xunit;
 
 public class AdsTests : EngineTest
 {
-	static readonly string[] PlayLab1 = { "tap Play", "wait 1", "tap ThemeLab", "wait 1", "tap 1", "wait 3" };
 	static readonly string[] WinLab1 = { "down 3 -6", "up", "wait 8" };
 	int configs;
 
@@ -45,7 +44,7 @@ public class AdsTests : EngineTest
 		Assert.Contains("Ad shown: Chartboost interstitial startup", lines);
 		Assert.Contains("\"version\":\"2\"", Saved);
 		// The banner hides in play and comes back on the pause screen.
-		Run(PlayLab1);
+		PlayLab1();
 		Run("tap Pause", "wait 1");
 		Assert.Equal(2, Count("Ad shown: MoPub banner"));
 		Run("tap Exit", "wait 3");
@@ -98,11 +97,10 @@ public class AdsTests : EngineTest
 	[Fact]
 	public void ANetworkThatFailsToCacheHandsOnToTheNext()
 	{
-		// No rewarded-video list: out of shots, each fifth missing video is a cache failure with no network to hand on to,
-		// and the pause menu still closes.
+		// No rewarded-video list: out of shots, the pause menu still closes past the fifth missing video.
 		Start(Config("{ \"country\": [\"ALL\"], \"networks\": { \"chartboost\": 1 } }", incentive: false));
 		Assert.Contains("ERROR reading incentive", lines);
-		Run(PlayLab1);
+		PlayLab1();
 		Run("down -14 6", "up", "wait 1", "down -14 6", "up", "wait 1", "down -14 6", "up", "wait 2");
 		for (int i = 0; i < 5; i++) Run("tap Pause", "wait 1", "tap Resume", "wait 1");
 		Assert.Equal(1f, Time.timeScale);
@@ -122,7 +120,7 @@ public class AdsTests : EngineTest
 		// Lab 1 won (its first two achievements closed), Next (one request), then out through the pause menu, three times in under two minutes.
 		string[] next = { "tap Next", "wait 3", "tap Pause", "wait 1", "tap Exit", "wait 3", "tap 1", "wait 3" };
 		Start();
-		Run(PlayLab1);
+		PlayLab1();
 		Run(WinLab1);
 		Run("tap AchievementPopup", "wait 1", "tap AchievementPopup", "wait 1");
 		Run(next.Concat(WinLab1).Concat(next).Concat(WinLab1).Concat(next).ToArray());
@@ -145,7 +143,7 @@ public class AdsTests : EngineTest
 		Assert.Contains("GameAnalytics: GA_User {device=" + SystemInfo.deviceModel + ", platform=Android}", lines);
 		Run("tap Store", "wait 1", "tap StoreBack", "wait 1", "tap Character", "wait 1");
 		Assert.Contains("Flurry: storeVisited {currentTheme=-1, currentLevel=-1, attempts=0}", lines);
-		Run(PlayLab1);
+		PlayLab1();
 		Assert.Contains("Flurry: characterSwitched {character=1}", lines);
 		Run(WinLab1);
 		Assert.Contains("Flurry: gamePlayed {theme=1, level=0, completed=True, score=7000, stars=3, zombiesKilled=1, zombiesInLevel=1, character=1, airstrike=False, attempts=0}", lines);

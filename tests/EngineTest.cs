@@ -22,6 +22,12 @@ public abstract class EngineTest
 		Assert.DoesNotContain(lines, l => l.Contains("Exception") || l.EndsWith(" is not on screen"));
 	}
 
+	// Lab_01 from the menu, past its start screen.
+	protected void PlayLab1()
+	{
+		Run("tap Play", "wait 1", "tap ThemeLab", "wait 1", "tap 1", "wait 3");
+	}
+
 	// Opens Lab_NN as its level button does, past the start screen.
 	protected void Open(int level, float seconds = 3f)
 	{

@@ -98,7 +98,7 @@ public class ObjectsBTests : EngineTest
 	[Fact]
 	public void BatsWakeFlyAndDie()
 	{
-		// The bats fly from the start: two seconds in, one is in the line of fire.
+		// Two seconds in, a flying bat is in the line of fire.
 		Open(14, 2f);
 		Fire(0, 5);
 		Assert.True(Find<Bat>(12).dead);

@@ -10,12 +10,6 @@ public class PlayLoopTests : EngineTest
 		Commands.Start();
 	}
 
-	// Lab_01 from the menu, past its start screen.
-	void PlayLab1()
-	{
-		Run("tap Play", "wait 1", "tap ThemeLab", "wait 1", "tap 1", "wait 3");
-	}
-
 	static Zombie[] Zombies()
 	{
 		return Object.FindObjectsOfType(typeof(Zombie)).Cast<Zombie>().OrderBy(z => z.transform.position.x).ToArray();

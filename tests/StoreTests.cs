@@ -10,12 +10,6 @@ public class StoreTests : EngineTest
 		Host.Commands.Start();
 	}
 
-	// Lab_01 from the menu, past its start screen.
-	void StartLab1()
-	{
-		Run("tap Play", "wait 1", "tap ThemeLab", "wait 1", "tap 1", "wait 3");
-	}
-
 	// Three shots into the sky, then long enough for the refill and video buttons to come up.
 	void MissAll()
 	{
@@ -31,7 +25,7 @@ public class StoreTests : EngineTest
 	[Fact]
 	public void AirstrikeUsesTheOneOwnedFinishesWithOneStarThenTheStoreWhenNone()
 	{
-		StartLab1();
+		PlayLab1();
 		Run("tap Airstrike", "wait 0.5", "show");
 		Assert.Contains("ConfirmTitle: use an airstrike?", lines);
 		Run("tap Yes");
@@ -61,7 +55,7 @@ public class StoreTests : EngineTest
 	[Fact]
 	public void RefillFromTheAmmoPopupSpendsOneThenTheStoreWhenNone()
 	{
-		StartLab1();
+		PlayLab1();
 		MissAll();
 		Assert.Null(LevelManager.nextShot);
 		Run("tap Refill", "wait 0.5", "show");
@@ -81,7 +75,7 @@ public class StoreTests : EngineTest
 	[Fact]
 	public void VideoContinueShowsTheVideoAndRefillsOncePerAttempt()
 	{
-		StartLab1();
+		PlayLab1();
 		MissAll();
 		Run("tap VideoContinue", "wait 0.5");
 		Assert.Contains(lines, l => l.StartsWith("Ad shown: ") && l.Contains("rewarded"));
