@@ -56,5 +56,11 @@ public class Cage : LevelSaveable {
         // Allows 40 degrees of swing either side of the angle at the moment the zombie attaches.
         _minZRotation = euler.z - 40;
         _maxZRotation = euler.z + 40;
+        // A range past 360 is taken a turn lower, so FixedUpdate wraps it through 0 as it does a
+        // range below 0. Example: a start of 350 gives -50..30, not 310..390.
+        if (_maxZRotation >= 360) {
+            _minZRotation -= 360;
+            _maxZRotation -= 360;
+        }
     }
 }

@@ -244,10 +244,10 @@ public class Cannon : LevelSaveable {
     /// </summary>
     private void GenerateWire() {
         _wireLength = iTween.PathLength(_points);
-        // One ring every 0.25 units. n must be at least 2, or step and the triangle count are
-        // invalid.
+        // One ring every 0.25 units, the last at the end point. n must be at least 2, or step and
+        // the triangle count are invalid.
         int n = Mathf.RoundToInt(_wireLength / _wireSegmentLength);
-        float step = 1f / n;
+        float step = 1f / (n - 1);
 
         float faceStep = (Mathf.PI / 2);
         _points = iTween.PathControlPointGenerator(_points);

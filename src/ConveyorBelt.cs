@@ -293,7 +293,7 @@ public class ConveyorBelt : LevelSaveable
         }
         else
         {
-            collider.transform.Translate(speed * Time.deltaTime * transform.right);
+            collision.gameObject.transform.Translate(speed * Time.deltaTime * transform.right);
         }
     }
 

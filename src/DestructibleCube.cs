@@ -88,9 +88,8 @@ public class DestructibleCube : LevelSaveable {
 
 	public override void SetData(Dictionary<string, object> h) {
 		base.SetData(h);
-		// This assumes the saved values are whole numbers; a fractional size fails in int.Parse.
-		width = int.Parse(h[idWidth].ToString());
-		height = int.Parse(h[idHeight].ToString());
+		width = GetFloat(h, idWidth);
+		height = GetFloat(h, idHeight);
 	}
 	
 	public override Dictionary<string, object> GetSaveData() {

@@ -18,6 +18,10 @@ public class DestructibleSheild : MonoBehaviour {
 	/// </summary>
 	private void OnCollisionEnter(Collision c)
 	{
+		// A second hit before the destroy takes effect finds the debris already released.
+		if (destructionDebris == null)
+			return;
+
 		//Break off from parent, set to null
 		destructionDebris.transform.parent = null;
 		

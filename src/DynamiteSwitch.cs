@@ -162,7 +162,9 @@ public class DynamiteSwitch : LevelSaveable
             yield return 0;
         }
 
-        dynamite.Detonate();
+        // A switch saved with no dynamite only burns its wire.
+        if (dynamite)
+            dynamite.Detonate();
         wireSparks.Stop();
     }
 

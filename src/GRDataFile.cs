@@ -54,9 +54,6 @@ public class GRDataFile
 				string str = DrameDor.MiniJSON2.Json.Serialize(data);
 				fileWriter.Write(str);
 				fileWriter.Close();
-				// Cleared before the swap, so a failure during the move is not retried by a later
-				// Save.
-				isDirty = false;
 
 				// deletes the existing save file and write over with our temp file
 					FileInfo doFile = new FileInfo(path);
@@ -69,6 +66,9 @@ public class GRDataFile
 
 					FileInfo tempFile = new FileInfo(temp);
 					tempFile.MoveTo(path);
+					// Cleared only once the save is in place, so a failed write or move is tried
+					// again by the next Save.
+					isDirty = false;
 		}
 		catch (Exception e) {
 			Debug.Log("could not write file: " + e.ToString());
@@ -112,7 +112,7 @@ public class GRDataFile
 		{
 			// Invariant culture matches how the float was serialized, so a device locale that uses
 			// a decimal comma still parses it.
-			return float.Parse( data[key].ToString(), CultureInfo.InvariantCulture);
+			return float.Parse( Convert.ToString( data[key], CultureInfo.InvariantCulture ), CultureInfo.InvariantCulture);
 		}
 		
 		return 0f;

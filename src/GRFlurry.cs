@@ -32,6 +32,8 @@ public class GRFlurry : MonoBehaviour
 		// components.
 		obj.AddComponent<GRFlurry>();
 		obj.AddComponent<FlurryManager>();
+		// Kept across scene loads, as Initialize runs only once.
+		DontDestroyOnLoad(obj);
 
 		//this sets _sessionActive and flips the session on
 		ActivateSession(true);
@@ -64,7 +66,7 @@ public class GRFlurry : MonoBehaviour
 
 	public static void EndTimedEvent(string eventName, Dictionary<string, string> parameters)
 	{
-		FlurryAndroid.endTimedEvent(eventName);
+		FlurryAndroid.endTimedEvent(eventName, parameters);
 	}
 
 	void OnApplicationPause(bool paused)

@@ -61,10 +61,10 @@ public class IK3Point
         else
             dot = (Mathf.PI * 2) - Mathf.Acos(dot);
 
-        float tAngleRad = Mathf.Acos(rotationB) + dot;
+        float tAngleRad = Mathf.Acos(rotationA) + dot;
 
         if (bendMode == BendMode.Back)
-            tAngleRad = dot - Mathf.Acos(rotationB);
+            tAngleRad = dot - Mathf.Acos(rotationA);
 
 
 

@@ -103,11 +103,10 @@ public class LevelButton : MonoBehaviour
 	
 	public virtual void OnPress (bool isPressed)
 	{
-		// This lookup and the one in OnHover do not check for missing stats, unlike SwitchTheme.
 		var levelStats = ProgressKeeper.themeStats[_levelTheme][_levelIndex - 1];
 		
-		// Locked levels never animate on press or hover.
-		if(!levelStats.unlocked)
+		// Locked levels, and slots with no stats (as in SwitchTheme), never animate on press or hover.
+		if(levelStats == null || !levelStats.unlocked)
 			return;
 		
 		if (enabled)
@@ -130,7 +129,7 @@ public class LevelButton : MonoBehaviour
 	{
 		var levelStats = ProgressKeeper.themeStats[_levelTheme][_levelIndex - 1];
 		
-		if(!levelStats.unlocked)
+		if(levelStats == null || !levelStats.unlocked)
 			return;
 		
 		if (enabled)

@@ -249,6 +249,7 @@ public class LightingManager : MonoBehaviour {
         // depth. The blurred result is combined with them, and the source and destination are
         // different textures.
         Graphics.Blit(blurred, _backgroundBake, copyMat);
+        Destroy(copyMat);
         RenderTexture.ReleaseTemporary(depthMapForBlur);
         RenderTexture.ReleaseTemporary(blurred);
     }
@@ -282,8 +283,9 @@ public class LightingManager : MonoBehaviour {
         for(int i = 0, c = renderers.Length; i < c; i++) {
             var go = renderers[i] as GameObject;
             // 31 and 30 are the layers behind MASK_BACKGROUND and MASK_LIGHTING. Objects on them
-            // are destroyed permanently, so this must only run after they have been baked.
-            if(go.layer != 31 && go.layer != 30) continue; //background & light layer
+            // are destroyed permanently, so this must only run after they have been baked. A child
+            // already went with its destroyed parent.
+            if(go == null || go.layer != 31 && go.layer != 30) continue; //background & light layer
             // DestroyImmediate is used because Resources.UnloadUnusedAssets runs in this same
             // frame.
             DestroyImmediate(go);
@@ -411,10 +413,9 @@ public class LightingManager : MonoBehaviour {
         }
         var shader = Shader.Find("Hidden/Depth_Ortho");
         directionalRenderingCamera.RenderWithShader(shader, string.Empty);
-        // Only the Camera component is destroyed, and the "directionalLightingCamera" GameObject
-        // stays in the scene. Its matrices are still read below within this frame, before the
-        // destroy takes effect.
-        Destroy(directionalRenderingCamera);
+        // The "directionalLightingCamera" object goes with its camera. Its matrices are still read
+        // below within this frame, before the destroy takes effect.
+        Destroy(directionalRenderingCamera.gameObject);
         //add vars
         Shader.SetGlobalVector("_directionalLightAngle", directionalAngle);
         Shader.SetGlobalColor("_directionalLightColor", directionalColor);
@@ -525,7 +526,7 @@ public class LightingManager : MonoBehaviour {
     }
 
     void DepthOfFieldBlur(RenderTexture source, RenderTexture destination) {
-        // A new material is made on every call and is not destroyed here.
+        // A new material is made on every call and destroyed at its end.
         Material _tiltShiftMaterial = new Material(Shader.Find("Hidden/Tilt Shift"));
 
         float widthOverHeight = (1.0f * source.width) / (1.0f * source.height);
@@ -580,6 +581,7 @@ public class LightingManager : MonoBehaviour {
         RenderTexture.ReleaseTemporary(fulliter);
         RenderTexture.ReleaseTemporary(halfrezColorDepth);
         RenderTexture.ReleaseTemporary(secondQuarterRez);
+        Destroy(_tiltShiftMaterial);
     }
 
     private static void SetupUVMatrix() {

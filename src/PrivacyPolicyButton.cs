@@ -7,12 +7,6 @@ using UnityEngine;
 
 public class PrivacyPolicyButton : ButtonPress
 {
-    // Use this for initialization
-    void Awake()
-    {
-        Destroy(gameObject);
-    }
-
     public override void OnClick()
     {
         // Opens the privacy policy page outside the app.

@@ -405,6 +405,8 @@ public class ProgressKeeper
         _dataFile.DeleteAll();
         _dataFile.Save();
         _initialized = false;
+        // Initialize makes the messages object anew.
+        GameObject.Destroy(GameObject.Find("_progressMessages"));
         Initialize();
     }
 
@@ -626,9 +628,8 @@ public class ProgressKeeper
         }
         else
         {
-            // _refills is not saved here; the value only reaches disk when some later path calls
-            // _refills.Save().
             _refills.Value = _refills.Value + 1;
+            _refills.Save();
             notification = "You got 1 Ammo Resurrection!";
         }
 

@@ -53,7 +53,7 @@ public class ProjectileMultiShot : Projectile
 	public override void DestroyProjectile()
 	{
 		// While the coroutine runs, this object is the template for the later shots, so it is only
-		// hidden.
+		// hidden; the coroutine destroys it at its end.
 		if (!_firing)
 		{
 			base.DestroyProjectile();
@@ -110,5 +110,9 @@ public class ProjectileMultiShot : Projectile
 		}
 
 		_firing = false;
+
+		// Hidden while the later shots were made from it, the template goes now.
+		if (!gameObject.activeSelf)
+			base.DestroyProjectile();
 	}
 }

@@ -196,7 +196,7 @@ public class ReticleController : MonoBehaviour
 
 		Vector2 position = mainCamera.ViewportToScreenPoint(InputManager.controllerPosition);
 
-		if (InputManager.controllerDelta.x > 0 || InputManager.controllerDelta.y > 0)
+		if (InputManager.controllerDelta.x != 0 || InputManager.controllerDelta.y != 0)
 		{
 			_activeWeapon.DrawImmediate();
 		}
@@ -297,11 +297,12 @@ public class ReticleController : MonoBehaviour
 			// Ray from the weapon to the environment.
 			touchRay.origin = _activeWeapon.muzzle.position;
 			// The reticle sits where the ray from the muzzle toward the touch point meets the
-			// layers.
+			// layers; when it meets nothing, at the flattened point, as below.
 			touchRay.direction = (originZ - _activeWeapon.muzzle.position).normalized;
-			Physics.Raycast(touchRay, out touchHit, 30f, noReticleMask);
-			
-			reticle.position = touchHit.point;
+			if (Physics.Raycast(touchRay, out touchHit, 30f, noReticleMask))
+				reticle.position = touchHit.point;
+			else
+				reticle.position = _activeWeapon.EnforceMinimumDistance(originZ);
 
 			return true;
 		}

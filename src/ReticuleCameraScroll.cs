@@ -54,14 +54,14 @@ public class ReticuleCameraScroll : MonoBehaviour
 			{
 				Vector3 pos = myTransform.position;
 
-				// Moves scrollRate units per second toward the start and snaps once within 0.1, so
-				// it settles exactly on the start.
+				// Moves scrollRate units per second toward the start and snaps once within 0.1 or
+				// past it, so it settles exactly on the start.
 				float change = scrollRate*Time.deltaTime;
 				change *= (pos.x > initialPosition.x) ? -1 : 1;
 
 				pos.x += change;
 
-				if (Mathf.Abs(pos.x - initialPosition.x) < 0.1f)
+				if (Mathf.Abs(pos.x - initialPosition.x) < 0.1f || (pos.x - initialPosition.x) * change > 0)
 				{
 					pos.x = initialPosition.x;
 				}
@@ -80,7 +80,7 @@ public class ReticuleCameraScroll : MonoBehaviour
 				
 				pos.y += change;
 				
-				if (Mathf.Abs(pos.y - initialPosition.y) < 0.1f)
+				if (Mathf.Abs(pos.y - initialPosition.y) < 0.1f || (pos.y - initialPosition.y) * change > 0)
 				{
 					pos.y = initialPosition.y;
 				}

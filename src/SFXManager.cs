@@ -140,12 +140,13 @@ public class SFXManager : MonoBehaviour
 
     IEnumerator WaitForSoundEnd(LinkedListNode<AudioSource> n, float duration)
     {
-        // The 0.1 s margin lets playback finish before the check. The List check skips nodes
-        // already reclaimed, and isPlaying skips sources that are still in use.
+        // The 0.1 s margin lets playback finish before the check; a source still playing (a lower
+        // pitch, a pause, or a newer sound on it) is waited for. The List check skips nodes
+        // already reclaimed.
         yield return new WaitForSeconds(duration + 0.1f);
 
-        if (n.Value.isPlaying)
-            yield break;
+        while (n.Value.isPlaying)
+            yield return null;
         if (n.List != _active)
             yield break;
         n.Value.enabled = false;

@@ -174,8 +174,8 @@ public class SnowRamp : LevelSaveable {
 
 		}
 
-		// Surface Triangles
-		tempBase += segmentsOnHeight*segmentsOnLength*3;
+		// Surface Triangles, after the bottom ones
+		tempBase += count*6;
 		for(int i = 0; i < count; ++i) {
 			int triangleBase = tempBase+(i*6);
 

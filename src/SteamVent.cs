@@ -53,6 +53,9 @@ public class SteamVent : LevelSaveable {
 				loopSound.Play();
 			} else {
 				steam.Stop();
+				// A disabled trigger sends no exit, and enabling it again sends every enter
+				// anew, so the bodies inside are let go here.
+				_affectedObjects.Clear();
 				collider.enabled = false;
 				loopSound.Stop();
 			}

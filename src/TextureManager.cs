@@ -14,8 +14,6 @@ public class TextureManager : MonoBehaviour
     {
         bool isHighRes = DetermineResolution();
         
-        bool forceLowest = false;
-        
         // High resolution takes the base textures; every other height takes the low resolution
         // path.
         if(isHighRes)

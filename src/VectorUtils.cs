@@ -125,12 +125,13 @@ public class VectorUtils
         float b = (2.0f * vector.x * (r.origin.x - spherePosition.x)) + (2.0f * vector.y * (r.origin.y - spherePosition.y)) + (2.0f * vector.z * (r.origin.z - spherePosition.z));
         float c = (spherePosition.x * spherePosition.x) + (spherePosition.y * spherePosition.y) + (spherePosition.z * spherePosition.z) + (r.origin.x * r.origin.x) + (r.origin.y * r.origin.y) + (r.origin.z * r.origin.z) + (-2.0f * ((spherePosition.x * r.origin.x) + (spherePosition.y * r.origin.y) + (spherePosition.z * r.origin.z))) - (sphereRadius * sphereRadius);
         
-        // c is the squared origin-to-centre distance minus the squared radius; a discriminant of
-        // zero or more counts as a hit.
+        // c is the squared origin-to-centre distance minus the squared radius. A discriminant of
+        // zero or more meets the line; it is a hit when the span between the two roots, in
+        // lengths of the vector, overlaps 0..1: from the origin to the given distance.
         float myBValue = (b * b) - (4 * a * c);
         
         if(myBValue >= 0)
-            return true;
+            return (-b - Mathf.Sqrt(myBValue)) / (2 * a) <= 1 && (-b + Mathf.Sqrt(myBValue)) / (2 * a) >= 0;
         else
             return false;
     }

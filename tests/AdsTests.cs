@@ -85,6 +85,16 @@ public class AdsTests : EngineTest
 			first += list.GetNetworkList()[0] == "mopub" ? 1 : 0;
 		}
 		Assert.InRange(first, 240, 360);
+		// A network of weight 0 comes after the weighted ones.
+		for (int i = 0; i < 20; i++)
+		{
+			AdServiceNetworkList list = new AdServiceNetworkList();
+			list.AddRawNetwork("mopub", 1);
+			list.AddRawNetwork("vungle", 0);
+			list.AddRawNetwork("chartboost", 1);
+			list.CalculateNetworkOrder();
+			Assert.Equal("vungle", list.GetNetworkList()[2]);
+		}
 		// The device's country (US) picks its group, others fall back to "ALL".
 		string all = "{ \"country\": [\"ALL\"], \"networks\": { \"chartboost\": 1 } }";
 		Start(Config("{ \"country\": [\"CA\", \"US\"], \"networks\": { \"flurry\": 1 } }, " + all));
@@ -150,6 +160,9 @@ public class AdsTests : EngineTest
 		// Replay after the win: the won attempt is not logged again.
 		Run("tap AchievementPopup", "wait 1", "tap AchievementPopup", "wait 1", "tap Replay", "wait 1");
 		Assert.Equal(1, Count("Flurry: gamePlayed"));
+		// Back on the menu, Exit still ends the session begun on the first one.
+		Run("tap Pause", "wait 1", "tap Exit", "wait 3", "key Escape", "wait 1", "key Escape", "wait 1", "tap Exit");
+		Assert.Equal("Flurry: session end", lines.Last());
 		lines.Clear();
 		Start();
 		Assert.Equal(0, Count("Flurry: firstRun") + Count("GameAnalytics"));

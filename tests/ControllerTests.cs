@@ -51,6 +51,23 @@ public class ControllerTests : EngineTest
 		Assert.True(LevelManager.winner);
 	}
 
+	// A stick moved any way ends the reload's draw at once, left and down too.
+	[Fact]
+	public void StickMovedLeftOrDownDrawsTheWeaponAtOnce()
+	{
+		Run("tap Play", "wait 1", "tap ThemeLab", "wait 1", "tap 1", "wait 4");
+		// Aimed high, over the zombie.
+		Stick(0, 1, "0.2");
+		foreach ((float x, float y) in new[] { (-1f, 0f), (0f, -1f) })
+		{
+			Run("axis RT 1", "wait 0.1", "axis RT 0", "wait 0.2");
+			Assert.True(ReticleController.activeWeapon.anims.IsPlaying("draw"));
+			Stick(x, y, "0.02");
+			Assert.False(ReticleController.activeWeapon.anims.IsPlaying("draw"));
+			Run("wait 1");
+		}
+	}
+
 	// A button: STARTED the frame it goes down, HELD while down, ENDED the frame it comes up.
 	[Fact]
 	public void ButtonGivesStartedHeldEnded()

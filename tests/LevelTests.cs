@@ -45,6 +45,10 @@ public class LevelTests : EngineTest
 		Assert.Equal(new Vector3(-14f, 6f, 0f), ReticleController.instance.reticle.position);
 		LineRenderer laser = Object.FindObjectsOfType(typeof(LineRenderer)).Cast<LineRenderer>().First(l => l.enabled && l.positions[0] == muzzle);
 		Assert.True(Vector3.Angle(laser.positions[1] - muzzle, new Vector3(-14f, 6f, 0f) - muzzle) < 0.1f);
+		// Each arm's elbow bends so the forearm (0.4) reaches its hand on the grip.
+		PlayerArms arms = (PlayerArms)Object.FindObjectOfType(typeof(PlayerArms));
+		foreach (IK3Point arm in new[] { arms.leftArm, arms.rightArm })
+			Assert.Equal(0.4f, Vector3.Distance(arm.middleJoint.position, arm.endJoint.position), 3);
 
 		Run("up");
 		Vector3 start = Shot().transform.position;

@@ -104,7 +104,7 @@ public class MenuTests : EngineTest
 	{
 		Run("tap Twitter", "tap Facebook", "tap MoreGames", "tap Privacy");
 		Assert.Equal(new[] { "URL opened: http://twitter.com/telrinex", "URL opened: http://www.facebook.com/TelriNex",
-			"URL opened: http://market.android.com/developer?pub=TelriNex", "no active object with a collider named Privacy" }, lines);
+			"URL opened: http://market.android.com/developer?pub=TelriNex", "URL opened: http://www.telrinex.example/privacy" }, lines);
 		Assert.False(Run("tap Exit"));
 		Assert.Contains("Application.Quit", lines);
 	}

@@ -38,6 +38,16 @@ public class ObjectsBTests : EngineTest
 		Assert.Same(Find<SteamVent>(12), Find<SteamSwitch>(14).vent);
 		Assert.Equal(12, Find<SteamSwitch>(14).GetSaveData()["vent"]);
 		Fire(-6, 1);
+		// On again, the vent pushes the ball inside it once, as at the start, not once more for each time it was on.
+		Fire(-6, 1);
+		float top = float.MinValue;
+		for (int i = 0; i < 60; i++)
+		{
+			Run("wait 0.025");
+			top = Mathf.Max(top, Find<LevelSaveable>(13).transform.position.y);
+		}
+		Assert.InRange(top, -3f, 0f);
+		Fire(-6, 1);
 		Fire(7.5f, -4.5f);
 		Fire(2, -6.5f);
 		Run("wait 1");
@@ -79,6 +89,7 @@ public class ObjectsBTests : EngineTest
 		float first = cage.transform.eulerAngles.z;
 		Run("wait 0.5");
 		Assert.NotEqual(first, cage.transform.eulerAngles.z);
+		// It hangs at 357: its swing past 0 keeps within 40 of that, not snapped back to 317.
 		Assert.InRange(Mathf.DeltaAngle(0f, cage.transform.eulerAngles.z), -40f, 40f);
 	}
 

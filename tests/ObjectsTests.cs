@@ -21,6 +21,7 @@ public class ObjectsTests : EngineTest
 	[Fact]
 	public void ShotsBreakWallsCubesSnowmenAndBallStacks()
 	{
+		// Lab_02's cube is 2.5 wide: a size that is no whole number loads too.
 		Open(2);
 		Run("down -1 -4.5", "up", "wait 2");
 		List<Vector3> blocks = Listed("DestructibleBlock");

@@ -185,6 +185,12 @@ namespace DrameDor
 			
 			Dictionary<string, object> dict = Json.Deserialize(json) as Dictionary<string, object>;
 
+			// A body that is no JSON object leaves the saved lists in use.
+			if(dict == null)
+			{
+				return;
+			}
+
 			//check if JSON has changed since last update
 			string version = string.Empty;
 			if(dict.ContainsKey("version"))

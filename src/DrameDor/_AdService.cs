@@ -151,9 +151,9 @@ namespace DrameDor
             int rand = randomNumber.Next( 0, totalWeightRemaining );
             foreach( string networkID in rawNetworkOrder.Keys )
             {
-                // With a total weight of 0, rand is 0, so the first remaining key is taken. This
-                // way zero-weight networks still end up in the order.
-                if( rand < rawNetworkOrder[networkID] || rand <= 0 )
+                // With a total weight of 0, the first remaining key is taken. This way zero-weight
+                // networks still end up in the order, after the weighted ones.
+                if( rand < rawNetworkOrder[networkID] || totalWeightRemaining == 0 )
                 {
                     networkOrder.Add( networkID );
                     totalWeightRemaining -= rawNetworkOrder[networkID];

@@ -59,6 +59,11 @@ public static class FlurryAndroid
 		Player.Print("Flurry: end " + eventName);
 	}
 
+	public static void endTimedEvent(string eventName, Dictionary<string, string> parameters)
+	{
+		logEvent("end " + eventName, parameters, false);
+	}
+
 	// An ad is there at once for any space.
 	public static void fetchAdsForSpace(string adSpace, FlurryAdPlacement placement)
 	{
