@@ -131,7 +131,10 @@ public class VectorUtils
         float myBValue = (b * b) - (4 * a * c);
         
         if(myBValue >= 0)
-            return (-b - Mathf.Sqrt(myBValue)) / (2 * a) <= 1 && (-b + Mathf.Sqrt(myBValue)) / (2 * a) >= 0;
+        {
+            float root = Mathf.Sqrt(myBValue);
+            return (-b - root) / (2 * a) <= 1 && (-b + root) / (2 * a) >= 0;
+        }
         else
             return false;
     }
