@@ -55,7 +55,8 @@ public class ControllerTests : EngineTest
 	[Fact]
 	public void StickMovedLeftOrDownDrawsTheWeaponAtOnce()
 	{
-		Run("tap Play", "wait 1", "tap ThemeLab", "wait 1", "tap 1", "wait 4");
+		PlayLab1();
+		Run("wait 1");
 		// Aimed high, over the zombie.
 		Stick(0, 1, "0.2");
 		foreach ((float x, float y) in new[] { (-1f, 0f), (0f, -1f) })
