@@ -66,7 +66,7 @@ public class Bat : Zombie {
             _waypoints[i].z = GetFloat(h, idWaypointBase + i + "z");
         }
 
-        // A path whose first and last points match is treated as a loop (length tested first: slip mended).
+        // A path whose first and last points match is treated as a loop.
         if (_waypoints.Length > 1 && _waypoints[0] == _waypoints[_waypoints.Length-1])
             _circularMovement = true;
     }

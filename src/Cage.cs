@@ -42,7 +42,7 @@ public class Cage : LevelSaveable {
         _rigidbody.rotation = Quaternion.Euler(reference);
     }
 
-    // A zombie killed in the cage hangs on it: its ragdoll's torso (a child of the zombie) enters the cage (gap: nothing attached one).
+    // A zombie killed in the cage hangs on it: its ragdoll's torso (a child of the zombie) enters the cage.
     void OnTriggerEnter(Collider other) {
         Zombie z = other.transform.parent ? other.transform.parent.GetComponent<Zombie>() : null;
         if (z && z.dead && !_zombieAttached)

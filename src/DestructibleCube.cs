@@ -266,7 +266,6 @@ public class DestructibleCube : LevelSaveable {
 
 		//mid, directly below line 1
 		if (GetRestrictedBounds(l1, cutter2, cutter3, cutter4, out tL, out tR, out bL, out bR)) {
-			// Mended: this object is the remainder; a pooled cube taken here was never used.
 			int anchor = 0;
 			if(anchoredBottom) anchor = anchor | ANCHORBOTTOM;
 			if(anchoredLeft) anchor = anchor | ANCHORLEFT;
@@ -336,7 +335,7 @@ public class DestructibleCube : LevelSaveable {
 		
 		//mid, directly above line 1
 		if (GetRestrictedBounds(cutter1, l1, cutter3, cutter4, out tL, out tR, out bL, out bR)) {
-			// Mended: this object is the remainder; a pooled cube taken here was never used.
+			// This object becomes the remaining piece.
 			int anchor = 0;
 			if(anchoredTop) anchor = anchor | ANCHORTOP;
 			if(anchoredLeft) anchor = anchor | ANCHORLEFT;
@@ -404,7 +403,7 @@ public class DestructibleCube : LevelSaveable {
 		
 		//mid, right of line 2
 		if (GetRestrictedBounds(l1, l2, l3, cutter4, out tL, out tR, out bL, out bR)) {
-			// Mended: this object is the remainder; a pooled cube taken here was never used.
+			// This object becomes the remaining piece.
 			int anchor = 0;
 			if(anchoredTop) anchor = anchor | ANCHORTOP;
 			if(anchoredBottom) anchor = anchor | ANCHORBOTTOM;
@@ -471,7 +470,7 @@ public class DestructibleCube : LevelSaveable {
 		
 		//mid, left of line 2
 		if (GetRestrictedBounds(l1, l2, cutter3, l3, out tL, out tR, out bL, out bR)) {
-			// Mended: this object is the remainder; a pooled cube taken here was never used.
+			// This object becomes the remaining piece.
 			int anchor = 0;
 			if(anchoredTop) anchor = anchor | ANCHORTOP;
 			if(anchoredBottom) anchor = anchor | ANCHORBOTTOM;

@@ -33,7 +33,7 @@ public class Filter8Bit : MonoBehaviour
 	
 	void OnRenderImage (RenderTexture source, RenderTexture target)
 	{
-		// Filled: the render camera's low, point-filtered image goes up to the screen (empty before).
+		// The render camera's low, point-filtered image goes up to the screen.
 		if (_target) Graphics.Blit(_target, target);
 	}
 }

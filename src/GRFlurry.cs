@@ -43,7 +43,7 @@ public class GRFlurry : MonoBehaviour
 		if(firstRun)
 		{
 			LogEvent(FIRST_RUN, false);
-			// Mended gap: GA_User.NewUser ("at first runtime of the game") had no caller.
+			// GA_User.NewUser is sent "at first runtime of the game".
 			new GA_User().NewUser(GA_User.Gender.Unknown, null, null, null, null, "Android", SystemInfo.deviceModel, null, null, null);
 			PlayerPrefs.SetInt(FIRST_RUN, 1);
 		}

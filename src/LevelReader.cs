@@ -54,7 +54,7 @@ public static class LevelReader
 			go.SetActive( true );
 		}
 
-		// Sloped platforms' mesh colliders merge into one seamless collider once all exist (nothing called it).
+		// Sloped platforms' mesh colliders merge into one seamless collider once all exist.
 		Platform.GenerateCompositeCollision();
 		if ( !LightingManager.instance ) return;
 		// The level's weather (Weather/<name>, or none), set on each load: the bake clones it, and a retry has

@@ -150,7 +150,6 @@ public class MainMenu : MonoBehaviour
         }
         else
         {
-            // Mended: placed the male figure from the female figure's start position.
             maleCharacter.transform.localPosition = new Vector3(_maleCharacterStartPosition.x + 800f,
                                                                 _maleCharacterStartPosition.y, 0f);
             maleCharacterSprite.SetActive(true);

@@ -39,7 +39,7 @@ public class PlayerCharacter : LevelSaveable
 		_transform = transform;
 
 		_angle = 90;
-		// The character chosen in the menu ("Player": 0 female, 1 male) picks the weapons (gap: nothing set it).
+		// The character chosen in the menu ("Player": 0 female, 1 male) picks the weapons.
 		playerID = PlayerPrefs.GetInt("Player");
 
 		twoHandedArms.gameObject.SetActive(false);

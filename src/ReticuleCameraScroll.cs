@@ -33,7 +33,7 @@ public class ReticuleCameraScroll : MonoBehaviour
 	
 	private void Update ()
 	{
-		// Filled (empty before): while aiming, a point within edgeDistance (pixels) of an allowed edge moves the view
+		// While aiming, a point within edgeDistance (pixels) of an allowed edge moves the view
 		// that way, up to maximumScrollDistance at the edge; an axis not scrolled goes back to its start.
 		Vector2 p = InputManager.clickPosition;
 		bool aiming = Input.GetMouseButton(0) || InputManager.usingController;

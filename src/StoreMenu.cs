@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The store, over the main menu (under MainMenu.storeParent) or over the paused level (under
-/// InGameMenu). Items are the ones billing answers with (IAPManager.items; its key check stays in
-/// force), and a pack is granted only in the purchase success callback.
+/// InGameMenu). Items are the ones billing answers with (IAPManager.items, behind its key
+/// check), and a pack is granted only in the purchase success callback.
 /// </summary>
 public static class StoreMenu
 {

@@ -22,7 +22,7 @@ public class WE_Dust : WeatherEffect {
 
             // Only the direction flips, so glow may overshoot a bound by one frame's step.
             if(glow > maxGlow || glow < minGlow) {
-                // Mended: flipped the sign every frame while still outside (a pause there kept it outside).
+                // The sign follows the bound passed, so a glow held outside still turns back.
                 fadeRate = glow > maxGlow ? -Mathf.Abs(fadeRate) : Mathf.Abs(fadeRate);
             }
 

@@ -17,7 +17,7 @@ public class WE_Fog : WeatherEffect {
 
             // Without clamping, glow can pass a bound by up to one frame's fadeRate step.
             if(glow > maxGlow || glow < minGlow) {
-                // Mended: flipped the sign every frame while still outside (a pause there kept it outside).
+                // The sign follows the bound passed, so a glow held outside still turns back.
                 fadeRate = glow > maxGlow ? -Mathf.Abs(fadeRate) : Mathf.Abs(fadeRate);
             }
 

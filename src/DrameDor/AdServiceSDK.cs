@@ -100,8 +100,7 @@ namespace DrameDor
 					foreach(string key in networks.Keys)
 					{
 						// A placement value of 0 turns the location off, and any other integer
-						// turns it on. Mended: the saved file holds the bools SaveCurrentConfigFile
-						// wrote, which int.Parse refused ("True"), so a restart threw here.
+						// turns it on. The saved file holds the bools SaveCurrentConfigFile wrote.
 						adServicePlacements.AddPlacement(key, networks[key] is bool ? (bool)networks[key] : (int.Parse(networks[key].ToString())==0)?false:true);
 					}
 				}
