@@ -11,9 +11,9 @@ public class BackgroundSaveable : LevelSaveable
         System.Collections.Generic.Dictionary<string, object> jSon = base.GetSaveData();
         jSon.Add(idLayer, gameObject.layer);
 
-        jSon.Add(scaleX, (float)transform.localScale.x);
-        jSon.Add(scaleY, (float)transform.localScale.y);
-        jSon.Add(scaleZ, (float)transform.localScale.z);
+        jSon.Add(scaleX, transform.localScale.x);
+        jSon.Add(scaleY, transform.localScale.y);
+        jSon.Add(scaleZ, transform.localScale.z);
         return jSon;
     }
 

@@ -12,7 +12,7 @@ public class ButtonPress : MonoBehaviour {
 	/// <summary>
 	/// Hover scale is 1, so hovering leaves size unchanged unless set in the inspector.
 	/// </summary>
-	public Vector3 hover = new Vector3(1f / 1f, 1f / 1f, 1f / 1f);
+	public Vector3 hover = new Vector3(1f, 1f, 1f);
 	public Vector3 pressed = new Vector3(1.05f, 1.05f, 1.05f);
 	public float duration = 0.2f;
 	

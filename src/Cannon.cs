@@ -271,7 +271,7 @@ public class Cannon : LevelSaveable {
         for (int i = 0; i < _wireSegments; i++) {
             int index = i * 6;
             int n1 = i;
-            int n2 = ((i + 1));
+            int n2 = i + 1;
             int p1 = i + (1 + faceVerts.Length);
             faceTri[index] = n1 + faceVerts.Length;
             faceTri[index + 1] = p1;
@@ -302,7 +302,7 @@ public class Cannon : LevelSaveable {
             for (int j = 0; j < faceVerts.Length; j++) {
                 verts[setIndex + j] = m.MultiplyPoint(faceVerts[j]);
                 // v is the ring index, which is why _wireUVLength is n - 1.
-                uvs[setIndex + j] = new Vector2(j / 4f, i);
+                uvs[setIndex + j] = new Vector2((float)j / _wireSegments, i);
             }
             if (i == n - 1)
                 continue;

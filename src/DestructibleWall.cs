@@ -56,8 +56,8 @@ public class DestructibleWall : LevelSaveable
                 // An unsupported block goes to layer 11 and becomes a dynamic body. Nothing here
                 // ever makes it kinematic again.
                 blocks[i].gameObject.layer = 11;
-                (blocks[i].rigidbody as Rigidbody).isKinematic = false;
-                (blocks[i].rigidbody as Rigidbody).WakeUp();
+                blocks[i].rigidbody.isKinematic = false;
+                blocks[i].rigidbody.WakeUp();
             }
         }
         // Looks are updated only after all releases, so destroyed neighbours read as null and show

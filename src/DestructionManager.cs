@@ -137,7 +137,7 @@ public class DestructionManager : MonoBehaviour {
     public static Mesh CreateDefaultMesh() {
         Mesh m = new Mesh();
         Vector3[] verts = new Vector3[defaultVerts.Length];
-        Vector2[] uvs = new Vector2[24];
+        Vector2[] uvs = new Vector2[defaultVerts.Length];
         System.Array.Copy(defaultVerts, verts, defaultVerts.Length);
         m.vertices = verts;
         m.triangles = triangles;

@@ -207,8 +207,8 @@ public class DynamiteSwitch : LevelSaveable
         }
 
         // Index pattern for one wire section, joining four quads between a ring and the next ring.
-        int[] triData = new int[3 * 2 * 4];
-        for (int i = 0; i < 4; i++)
+        int[] triData = new int[3 * 2 * _wireSegments];
+        for (int i = 0; i < _wireSegments; i++)
         {
             int c = i * 6;
             int a = i + 1;
@@ -250,7 +250,7 @@ public class DynamiteSwitch : LevelSaveable
             for (int j = 0; j < circleCrossSection.Length; j++)
             {
                 vertices[index + j] = m.MultiplyPoint(circleCrossSection[j]);
-                uvs[index + j] = new Vector2(j / 4f, i);
+                uvs[index + j] = new Vector2((float)j / _wireSegments, i);
             }
 
             if (i != segments - 1)

@@ -103,7 +103,7 @@ public class GRDataFile
 	public void SetFloat(string key, float value)
 	{
 		isDirty = true;
-		data[key] = (object) value;
+		data[key] = value;
 	}
 	
 	public float GetFloat(string key)

@@ -39,7 +39,7 @@ public class GRFlurry : MonoBehaviour
 		ActivateSession(true);
 
 		//log first run event
-		bool firstRun = PlayerPrefs.GetInt(FIRST_RUN) == 0 ? true : false;
+		bool firstRun = PlayerPrefs.GetInt(FIRST_RUN) == 0;
 		if(firstRun)
 		{
 			LogEvent(FIRST_RUN, false);
@@ -90,7 +90,7 @@ public class GRFlurry : MonoBehaviour
 
 		if(_sessionActive)
 		{
-			FlurryAndroid.onStartSession("YOUR_FLURRY_API_KEY", true, false);
+			FlurryAndroid.onStartSession(PlatformDefineInfo.TELRINEX_FLURRY, true, false);
 		}
 		else
 		{

@@ -867,7 +867,7 @@ public class InGameMenu : MonoBehaviour
 			ShowAirstrikePrompt(!fromMenu);
 			// True only when called from a menu and the airstrike prompt opened. The caller then
 			// skips restoring the HUD, which the prompt keeps hidden.
-			return true && fromMenu;
+			return fromMenu;
 		}
 		return false;
 	}

@@ -150,8 +150,7 @@ public class InputManager : MonoBehaviour {
 	// functions
 	protected static void CheckUsingController()
 	{
-		bool existed = Input.GetJoystickNames().Length > 0;
-		usingController = existed;
+		usingController = Input.GetJoystickNames().Length > 0;
 		_cursorCamera.enabled = usingController && _showCursor;
 	}
 	

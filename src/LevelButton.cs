@@ -60,7 +60,7 @@ public class LevelButton : MonoBehaviour
 		//If there's no stats, then it's just a normal test level we don't save. Leave the star area blank.
 		if(levelStats == null)
 		{
-			lockIcon.gameObject.SetActive(false);
+			lockIcon.SetActive(false);
 			for(var i = 0; i < stars.Length; i++)
 				stars[i].SetActive(false);
 			return;
@@ -69,13 +69,13 @@ public class LevelButton : MonoBehaviour
 		if(!levelStats.unlocked)
 		{
 			numberLabel.gameObject.SetActive(false);
-			lockIcon.gameObject.SetActive(true);
+			lockIcon.SetActive(true);
 			levelBackground.renderer.sharedMaterial = lockedMaterial;
 		}
 		else
 		{
 			numberLabel.gameObject.SetActive(true);
-			lockIcon.gameObject.SetActive(false);
+			lockIcon.SetActive(false);
 			levelBackground.renderer.sharedMaterial = unlockedMaterial;
 		}
 		

@@ -19,12 +19,12 @@ public class MainMenu : MonoBehaviour
     /// </summary>
     public enum Theme
     {
-        THEME_LAB       = (int)1,
-        THEME_CITY      = (int)2,
-        THEME_FOREST    = (int)3,
-        THEME_SNOW      = (int)4,
-        THEME_WILDWEST  = (int)5,
-        THEME_CIRCUS    = (int)6,
+        THEME_LAB       = 1,
+        THEME_CITY      = 2,
+        THEME_FOREST    = 3,
+        THEME_SNOW      = 4,
+        THEME_WILDWEST  = 5,
+        THEME_CIRCUS    = 6,
     }
     
     /// <summary>
@@ -157,7 +157,7 @@ public class MainMenu : MonoBehaviour
         }
         
 		// Only a stored 1 means muted. Any other value, including unset, means sound on.
-		bool isMuted = PlayerPrefs.GetInt("Mute") == 1 ? true : false;
+		bool isMuted = PlayerPrefs.GetInt("Mute") == 1;
         soundSprite.SetActive(!isMuted);
         mutedSprite.SetActive(isMuted);
        
@@ -309,7 +309,7 @@ public class MainMenu : MonoBehaviour
 			return;
 		// Pref, listener volume and sprites change together. The pref is saved at once so it
 		// survives a quit.
-		bool isMuted = PlayerPrefs.GetInt("Mute") == 1 ? true : false;
+		bool isMuted = PlayerPrefs.GetInt("Mute") == 1;
 		if (isMuted)
 		{
 			PlayerPrefs.SetInt("Mute", 0);

@@ -40,7 +40,7 @@ public class ObjectSpawner : LevelSaveable
 		// This instance is only a template for the recycler and is deactivated once the pool has
 		// been built.
 		GameObject g = Instantiate( spawnObject ) as GameObject;
-		RecycleableObject r = g.AddComponent<RecycleableObject>() as RecycleableObject;
+		RecycleableObject r = g.AddComponent<RecycleableObject>();
 		r.CacheChildren();
 		
 		_recycler = new ObjectRecycler( r, preloadCount );

@@ -30,8 +30,8 @@ public class Pointlight_Dynamic : Pointlight {
 		Dictionary<string, object> dataDict = base.GetSaveData();
 
 		dataDict.Add( idFlickerMode, (int) flickerMode );
-        dataDict.Add( idDusty, dusty ? (int) 1 : (int) 0 );
-        dataDict.Add( idExpensive, expensive ? (int) 1 : (int) 0);
+        dataDict.Add( idDusty, dusty ? 1 : 0 );
+        dataDict.Add( idExpensive, expensive ? 1 : 0);
 
 		return dataDict;
 	}

@@ -311,8 +311,7 @@ public class ProgressKeeper
 
 
         // Load up the ThemeStats
-        int c = LevelOrganizer.savedData.ThemeCount;
-        _themeStats = new ThemeStats[c];
+        _themeStats = new ThemeStats[LevelOrganizer.savedData.ThemeCount];
         for (int i = 0; i < _themeStats.Length; i++)
         {
             _themeStats[i] = new ThemeStats(_dataFile, LevelOrganizer.savedData[i]);

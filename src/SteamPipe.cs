@@ -95,9 +95,9 @@ public class SteamPipe : LevelSaveable {
 			save[idCornerBase+i+"z"] = _corners[i].z;
 		}
 
-		save["vPosx"] = valvePosition.x;
-		save["vPosy"] = valvePosition.y;
-		save["vPosz"] = valvePosition.z;
+		save[idValvePositionBase+"x"] = valvePosition.x;
+		save[idValvePositionBase+"y"] = valvePosition.y;
+		save[idValvePositionBase+"z"] = valvePosition.z;
 
 		return save;
 	}
@@ -117,9 +117,9 @@ public class SteamPipe : LevelSaveable {
 			_corners[i] = point;
 		}
 
-		valvePosition.x = GetFloat(h, "vPosx");
-		valvePosition.y = GetFloat(h, "vPosy");
-		valvePosition.z = GetFloat(h, "vPosz");
+		valvePosition.x = GetFloat(h, idValvePositionBase+"x");
+		valvePosition.y = GetFloat(h, idValvePositionBase+"y");
+		valvePosition.z = GetFloat(h, idValvePositionBase+"z");
 	}
 
 	public override void OnDeserialized() {

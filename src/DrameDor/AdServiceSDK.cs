@@ -101,7 +101,7 @@ namespace DrameDor
 					{
 						// A placement value of 0 turns the location off, and any other integer
 						// turns it on. The saved file holds the bools SaveCurrentConfigFile wrote.
-						adServicePlacements.AddPlacement(key, networks[key] is bool ? (bool)networks[key] : (int.Parse(networks[key].ToString())==0)?false:true);
+						adServicePlacements.AddPlacement(key, networks[key] is bool ? (bool)networks[key] : int.Parse(networks[key].ToString()) != 0);
 					}
 				}
 
@@ -306,7 +306,7 @@ namespace DrameDor
 				
 				foreach(string key in networks.Keys)
 				{
-					adServicePlacements.AddPlacement(key, (int.Parse(networks[key].ToString())==0)?false:true);
+					adServicePlacements.AddPlacement(key, int.Parse(networks[key].ToString()) != 0);
 				}
 			}
 			
