@@ -1,10 +1,6 @@
 public class BackgroundGradient : BackgroundSaveable
 {
-    /// <summary>
-    /// These names match the local colours in GetSaveData, so the class-qualified form below is
-    /// required.
-    /// </summary>
-    public const string color1 = "c1", color2 = "c2";
+    public const string idColor1 = "c1", idColor2 = "c2";
 
     public override System.Collections.Generic.Dictionary<string, object> GetSaveData()
     {
@@ -14,8 +10,8 @@ public class BackgroundGradient : BackgroundSaveable
         UnityEngine.Color color1 = renderer.sharedMaterial.GetColor("_Color1");
         UnityEngine.Color color2 = renderer.sharedMaterial.GetColor("_Color2");
 
-        jSon.Add(BackgroundGradient.color1, SerializeColor(color1));
-        jSon.Add(BackgroundGradient.color2, SerializeColor(color2));
+        jSon.Add(idColor1, SerializeColor(color1));
+        jSon.Add(idColor2, SerializeColor(color2));
         return jSon;
     }
 
@@ -23,8 +19,8 @@ public class BackgroundGradient : BackgroundSaveable
     {
         base.SetData(h);
 
-        UnityEngine.Color color1 = DeserializeColor(h[BackgroundGradient.color1].ToString());
-        UnityEngine.Color color2 = DeserializeColor(h[BackgroundGradient.color2].ToString());
+        UnityEngine.Color color1 = DeserializeColor(h[idColor1].ToString());
+        UnityEngine.Color color2 = DeserializeColor(h[idColor2].ToString());
 
         // Writes to the shared material, so all objects sharing it change colour together.
         renderer.sharedMaterial.SetColor("_Color1", color1);

@@ -57,9 +57,9 @@ public class Bat : Zombie {
 
         moveSpeed = GetFloat(h, idSpeed);
         awakeAtStart = GetBool(h, idAwakeAtStart);
-        int lastPoint = GetInt(h, idWaypointCount);
+        int waypointCount = GetInt(h, idWaypointCount);
         // A saved count of 0 leaves an empty array.
-        _waypoints = new Vector3[lastPoint];
+        _waypoints = new Vector3[waypointCount];
         for (int i = 0; i < _waypoints.Length; i++) {
             _waypoints[i].x = GetFloat(h, idWaypointBase + i + "x");
             _waypoints[i].y = GetFloat(h, idWaypointBase + i + "y");

@@ -631,8 +631,8 @@ public class DestructibleCube : LevelSaveable {
 		bL = VectorUtils.LineIntersection2D (bottom.point1, bottom.point2, left.point1, left.point2 );
 		bR = VectorUtils.LineIntersection2D( bottom.point1, bottom.point2, right.point1, right.point2 );
 
-		Vector2 tmpA;
-		Vector2 tmpB;
+		Vector2 sideCross;
+		Vector2 topBottomCross;
 
 		// Each corner is clipped to the current block: if the cut lines meet outside this corner,
 		// the block's own corner is used; otherwise the corner is pulled inward to where the cut
@@ -640,37 +640,37 @@ public class DestructibleCube : LevelSaveable {
 		if(tL.x<=topLeft.x && tL.y>=topLeft.y) {
 			tL = topLeft;
 		} else {
-			tmpA = VectorUtils.LineIntersection2D( top.point1, top.point2, topLeft, bottomLeft );
-			tmpB = VectorUtils.LineIntersection2D( left.point1, left.point2, topLeft, topRight );
-			tL.x = Mathf.Max(tL.x, tmpA.x);
-			tL.y = Mathf.Min(tL.y, tmpB.y);
+			sideCross = VectorUtils.LineIntersection2D( top.point1, top.point2, topLeft, bottomLeft );
+			topBottomCross = VectorUtils.LineIntersection2D( left.point1, left.point2, topLeft, topRight );
+			tL.x = Mathf.Max(tL.x, sideCross.x);
+			tL.y = Mathf.Min(tL.y, topBottomCross.y);
 		}
 
 		if(tR.x>=topRight.x && tR.y>=topRight.y) {
 			tR = topRight;
 		} else {
-			tmpA = VectorUtils.LineIntersection2D( top.point1, top.point2, topRight, bottomRight );
-			tmpB = VectorUtils.LineIntersection2D( right.point1, right.point2, topLeft, topRight );
-			tR.x = Mathf.Min(tR.x, tmpA.x);
-			tR.y = Mathf.Min(tR.y, tmpB.y);
+			sideCross = VectorUtils.LineIntersection2D( top.point1, top.point2, topRight, bottomRight );
+			topBottomCross = VectorUtils.LineIntersection2D( right.point1, right.point2, topLeft, topRight );
+			tR.x = Mathf.Min(tR.x, sideCross.x);
+			tR.y = Mathf.Min(tR.y, topBottomCross.y);
 		}
 
 		if(bL.x<=bottomLeft.x && bL.y<=bottomLeft.y) {
 			bL = bottomLeft;
 		} else {
-			tmpA = VectorUtils.LineIntersection2D( bottom.point1, bottom.point2, topLeft, bottomLeft );
-			tmpB = VectorUtils.LineIntersection2D( left.point1, left.point2, bottomLeft, bottomRight );
-			bL.x = Mathf.Max(bL.x, tmpA.x);
-			bL.y = Mathf.Max(bL.y, tmpB.y);
+			sideCross = VectorUtils.LineIntersection2D( bottom.point1, bottom.point2, topLeft, bottomLeft );
+			topBottomCross = VectorUtils.LineIntersection2D( left.point1, left.point2, bottomLeft, bottomRight );
+			bL.x = Mathf.Max(bL.x, sideCross.x);
+			bL.y = Mathf.Max(bL.y, topBottomCross.y);
 		}
 
 		if(bR.x>=bottomRight.x && bR.y<=bottomRight.y) {
 			bR = bottomRight;
 		} else {
-			tmpA = VectorUtils.LineIntersection2D( bottom.point1, bottom.point2, topRight, bottomRight );
-			tmpB = VectorUtils.LineIntersection2D( right.point1, right.point2, bottomLeft, bottomRight );
-			bR.x = Mathf.Min(bR.x, tmpA.x);
-			bR.y = Mathf.Max(bR.y, tmpB.y);
+			sideCross = VectorUtils.LineIntersection2D( bottom.point1, bottom.point2, topRight, bottomRight );
+			topBottomCross = VectorUtils.LineIntersection2D( right.point1, right.point2, bottomLeft, bottomRight );
+			bR.x = Mathf.Min(bR.x, sideCross.x);
+			bR.y = Mathf.Max(bR.y, topBottomCross.y);
 		}
 
 		// A piece exists only if its clipped quad keeps positive width at top and bottom and

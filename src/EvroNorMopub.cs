@@ -19,13 +19,13 @@ public class EvroNorMopub : ScriptableObject, DrameDor.AdAdaptor
 		// The manager is static and created only once; later Init calls just reset the ready list.
 		if(mopub == null)
 		{
-			GameObject mopubManger = GameObject.Find("MoPubAndroidManager"); 
-			if(mopubManger == null)
+			GameObject managerObject = GameObject.Find("MoPubAndroidManager"); 
+			if(managerObject == null)
 			{
-				mopubManger = new GameObject("MoPubAndroidManager");
+				managerObject = new GameObject("MoPubAndroidManager");
 				// Kept across scene loads so MoPub callbacks still have a receiver after a scene
 				// change.
-				mopub = mopubManger.AddComponent("MoPubAndroidManager") as MoPubAndroidManager;
+				mopub = managerObject.AddComponent("MoPubAndroidManager") as MoPubAndroidManager;
 				DontDestroyOnLoad(mopub);
 			}
 		}

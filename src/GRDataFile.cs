@@ -56,12 +56,12 @@ public class GRDataFile
 				fileWriter.Close();
 
 				// deletes the existing save file and write over with our temp file
-					FileInfo doFile = new FileInfo(path);
-					if(doFile.Exists)
+					FileInfo saveFile = new FileInfo(path);
+					if(saveFile.Exists)
 					{
 						// The old save is deleted first because MoveTo does not overwrite an
 						// existing file.
-						doFile.Delete();
+						saveFile.Delete();
 					}
 
 					FileInfo tempFile = new FileInfo(temp);

@@ -43,11 +43,11 @@ public class IK3Point
 
 
         // CALCULATE THE COSINES OF THE TRIANGLE'S ANGLES
-        float rotationA ;
-        float rotationB ;
-        float rotationC=0;
+        float cosA ;
+        float cosB ;
+        float cosC=0;
 
-        CalcTriangleAngles(_middleEndDistance, currentDistanceFromNewEndPosToTop, _topMiddleDistance, out rotationA, out rotationB, out rotationC);
+        CalcTriangleCosines(_middleEndDistance, currentDistanceFromNewEndPosToTop, _topMiddleDistance, out cosA, out cosB, out cosC);
 
 
 
@@ -61,10 +61,10 @@ public class IK3Point
         else
             dot = (Mathf.PI * 2) - Mathf.Acos(dot);
 
-        float tAngleRad = Mathf.Acos(rotationA) + dot;
+        float tAngleRad = Mathf.Acos(cosA) + dot;
 
         if (bendMode == BendMode.Back)
-            tAngleRad = dot - Mathf.Acos(rotationA);
+            tAngleRad = dot - Mathf.Acos(cosA);
 
 
 
@@ -92,14 +92,14 @@ public class IK3Point
 
 
         // ROTATE THE MIDDLE JOINT
-        var mAngleRad = (newEndPos - middleJoint.position).normalized;
-        mAngleRad = -mAngleRad;
-        mAngleRad = VectorUtils.PerpXY(mAngleRad);
+        var middleUp = (newEndPos - middleJoint.position).normalized;
+        middleUp = -middleUp;
+        middleUp = VectorUtils.PerpXY(middleUp);
 
-        middleJoint.LookAt(middleJoint.position + mForward, mAngleRad * mForward.z);
+        middleJoint.LookAt(middleJoint.position + mForward, middleUp * mForward.z);
     }
 
-    void CalcTriangleAngles(float a, float b, float c, out float A, out float B, out float C)
+    void CalcTriangleCosines(float a, float b, float c, out float A, out float B, out float C)
     {
         a = Mathf.Abs(a);
         b = Mathf.Abs(b);

@@ -22,7 +22,7 @@ public class LevelSelectButton : MonoBehaviour
 		_buttons = new LevelButton[levelCount];
 		
 		// Grid origin is the bottom-left corner of the area, with rows stacked upward from it.
-		var upperLeft = new Vector2(-dimensions.x / 2.0f, -dimensions.y / 2.0f) + center;
+		var bottomLeft = new Vector2(-dimensions.x / 2.0f, -dimensions.y / 2.0f) + center;
 		
 		var cellWidth = dimensions.x / 4.0f;
 		var cellHeight = dimensions.y / 2.0f;
@@ -48,7 +48,7 @@ public class LevelSelectButton : MonoBehaviour
 				x = i; y = 2;
 			}
 			
-			var localPos = new Vector3(upperLeft.x + cellWidth * x,upperLeft.y + cellHeight * y, levelButton.transform.localPosition.z);
+			var localPos = new Vector3(bottomLeft.x + cellWidth * x,bottomLeft.y + cellHeight * y, levelButton.transform.localPosition.z);
 			
 			//Clone the levelButton, add it to the grid, and set it's offset
 			var newLevelButton = Instantiate(levelButton) as LevelButton;

@@ -279,9 +279,9 @@ public class LightingManager : MonoBehaviour {
 
     private void RemoveBackgroundElements() {
         //Hide all background element and decorations since theyre already in the baked layer
-        object[] renderers = FindObjectsOfType(typeof(GameObject));
-        for(int i = 0, c = renderers.Length; i < c; i++) {
-            var go = renderers[i] as GameObject;
+        object[] objects = FindObjectsOfType(typeof(GameObject));
+        for(int i = 0, c = objects.Length; i < c; i++) {
+            var go = objects[i] as GameObject;
             // 31 and 30 are the layers behind MASK_BACKGROUND and MASK_LIGHTING. Objects on them
             // are destroyed permanently, so this must only run after they have been baked. A child
             // already went with its destroyed parent.
@@ -365,29 +365,29 @@ public class LightingManager : MonoBehaviour {
         points[7] = new Vector3(pos.x + dimension.x, pos.y - dimension.y, pos.z + dimension.z);
 
         //converting screen to directional light space
-        var minValue = new Vector3(float.NegativeInfinity, float.NegativeInfinity, float.NegativeInfinity); //dont use [-]max [+]min from float, may has precision issue
-        var maxValue = new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity);
+        var maxValue = new Vector3(float.NegativeInfinity, float.NegativeInfinity, float.NegativeInfinity); //dont use [-]max [+]min from float, may has precision issue
+        var minValue = new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity);
         for(var i = 0; i < points.Length; i++) {
             // The eight corners are moved into this object's local space, so its rotation sets the
             // light direction.
             var p = _transform.InverseTransformPoint(points[i]);
-            //maxValue
-            if(p.x < maxValue.x) maxValue.x = p.x;
-            if(p.y < maxValue.y) maxValue.y = p.y;
-            if(p.z < maxValue.z) maxValue.z = p.z;
             //minValue
-            if(p.x > minValue.x) minValue.x = p.x;
-            if(p.y > minValue.y) minValue.y = p.y;
-            if(p.z > minValue.z) minValue.z = p.z;
+            if(p.x < minValue.x) minValue.x = p.x;
+            if(p.y < minValue.y) minValue.y = p.y;
+            if(p.z < minValue.z) minValue.z = p.z;
+            //maxValue
+            if(p.x > maxValue.x) maxValue.x = p.x;
+            if(p.y > maxValue.y) maxValue.y = p.y;
+            if(p.z > maxValue.z) maxValue.z = p.z;
         }
-        var height = Mathf.Abs(minValue.y - maxValue.y);
-        var aspect = Mathf.Abs(minValue.x - maxValue.x) / height;
+        var height = Mathf.Abs(maxValue.y - minValue.y);
+        var aspect = Mathf.Abs(maxValue.x - minValue.x) / height;
         var nearClip = 0.01f;
-        var farClip = Mathf.Abs(minValue.z - maxValue.z);
-        var shadowPos = maxValue + (minValue - maxValue) * 0.5f;
+        var farClip = Mathf.Abs(maxValue.z - minValue.z);
+        var shadowPos = minValue + (maxValue - minValue) * 0.5f;
         // The camera sits just in front of the nearest corner, so farClip (the depth extent)
         // reaches the farthest corner.
-        shadowPos.z = maxValue.z - nearClip;
+        shadowPos.z = minValue.z - nearClip;
         shadowPos = _transform.TransformPoint(shadowPos);
         var go = new GameObject("directionalLightingCamera");
         directionalRenderingCamera = go.AddComponent<Camera>();
@@ -402,10 +402,10 @@ public class LightingManager : MonoBehaviour {
         directionalRenderingCamera.cullingMask = MASK_BACKGROUND | MASK_STATIC_PLATFORM;
         directionalLightingDepth.filterMode = FilterMode.Bilinear;
         directionalRenderingCamera.targetTexture = directionalLightingDepth;
-        var platform = GetPlatforms();
+        var platforms = GetPlatforms();
         //hide non-shadow caster
-        for(int i = 0; i < platform.Length; i++) {
-            var p = platform[i] as Platform;
+        for(int i = 0; i < platforms.Length; i++) {
+            var p = platforms[i] as Platform;
             // Only layer-13 platforms that don't cast shadows are hidden. The restore loop below
             // reactivates every non-caster, including ones that were inactive before.
             if(p.castShadows || p.gameObject.layer != 13) continue;
@@ -422,9 +422,9 @@ public class LightingManager : MonoBehaviour {
         // Shaders project world positions into the shadow map through these two matrices.
         Shader.SetGlobalMatrix("_directionalViewMatrix", directionalRenderingCamera.worldToCameraMatrix);
         Shader.SetGlobalMatrix("_directionalProjMatrix", directionalRenderingCamera.projectionMatrix);
-        //restore platform
-        for(int i = 0; i < platform.Length; i++) {
-            var p = platform[i] as Platform;
+        //restore platforms
+        for(int i = 0; i < platforms.Length; i++) {
+            var p = platforms[i] as Platform;
             if(p.castShadows) continue;
             p.gameObject.SetActive(true);
         }

@@ -94,8 +94,8 @@ public class ParallaxContainer2D : MonoBehaviour
         }
         // Depth and near offset are divided by the camera parent's z scale so that they are in
         // local units.
-        var tx              = mainCamera.transform.parent.localScale.z;
-        _containerBounds.z  = (mainCamera.farClipPlane - mainCamera.nearClipPlane) / tx;
-        _camZOffset         = mainCamera.nearClipPlane / tx;
+        var parentScaleZ              = mainCamera.transform.parent.localScale.z;
+        _containerBounds.z  = (mainCamera.farClipPlane - mainCamera.nearClipPlane) / parentScaleZ;
+        _camZOffset         = mainCamera.nearClipPlane / parentScaleZ;
     }
 }

@@ -62,7 +62,7 @@ public class PlayerCharacter : LevelSaveable
 		// time.
 		_angle = Vector3.Angle(Vector3.up, aim);
 
-		AnimationState aS = bodyAnim[_lookAnim];
+		AnimationState lookState = bodyAnim[_lookAnim];
 
 		float normAngle = _angle / 180;
 
@@ -70,19 +70,19 @@ public class PlayerCharacter : LevelSaveable
 		// a 0.05 dead zone so it doesn't jitter around the target.
 		if (bodyAnim.IsPlaying(_introAnim))
 			{
-			aS.normalizedTime = normAngle;
+			lookState.normalizedTime = normAngle;
 			}
 		else
 			{
 			if (!bodyAnim.IsPlaying(_lookAnim))
 				bodyAnim.Play(_lookAnim);
 
-			if (Mathf.Abs(normAngle - aS.normalizedTime) < 0.05f)
-				aS.speed = 0;
-			else if (normAngle > aS.normalizedTime)
-				aS.speed = 10;
+			if (Mathf.Abs(normAngle - lookState.normalizedTime) < 0.05f)
+				lookState.speed = 0;
+			else if (normAngle > lookState.normalizedTime)
+				lookState.speed = 10;
 			else
-				aS.speed = -10;
+				lookState.speed = -10;
 			}
 		}
 

@@ -88,13 +88,13 @@ public class Projectile : MonoBehaviour
 			
 		// Steps shorter than the collider radius are skipped without updating _previousPosition,
 		// so short steps add up until one is long enough to test.
-		float distance = Vector3.SqrMagnitude(thisRigidbody.position - _previousPosition);
-		if (distance < _minimumBounceCheckDistance)
+		float sqrDistance = Vector3.SqrMagnitude(thisRigidbody.position - _previousPosition);
+		if (sqrDistance < _minimumBounceCheckDistance)
 		{
 			return;
 		}
 			
-		float hitCastDistance = Mathf.Sqrt(distance);
+		float hitCastDistance = Mathf.Sqrt(sqrDistance);
 		Vector3 previousDirection = (thisRigidbody.position - _previousPosition).normalized;
 			
 		// The ray starts one step-length behind the previous position and spans twice the step.
@@ -231,10 +231,10 @@ public class Projectile : MonoBehaviour
 
 	public void OnTriggerEnter (Collider other)
 	{
-		ZombieAliveCollision avc = other.GetComponent<ZombieAliveCollision>();
-		if (avc)
+		ZombieAliveCollision zombieCollision = other.GetComponent<ZombieAliveCollision>();
+		if (zombieCollision)
 		{
-			OnHitZombie(avc);
+			OnHitZombie(zombieCollision);
 		}
 	}
 	

@@ -96,11 +96,11 @@ public class ProjectileMultiShot : Projectile
 			if (i != targets.Length - 1)
 			{
 				// Uses real time, so the sweep between targets ignores timeScale.
-				float target = Time.realtimeSinceStartup + shotDelay;
+				float endTime = Time.realtimeSinceStartup + shotDelay;
 				
-				while (Time.realtimeSinceStartup < target)
+				while (Time.realtimeSinceStartup < endTime)
 				{
-					Vector3 point = Vector3.Lerp(targets[i + 1], targets[i], (target - Time.realtimeSinceStartup) / shotDelay);
+					Vector3 point = Vector3.Lerp(targets[i + 1], targets[i], (endTime - Time.realtimeSinceStartup) / shotDelay);
 					ReticleController.activeWeapon.PositionWeapon(point);
 					yield return 0;
 				}

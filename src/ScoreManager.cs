@@ -61,12 +61,12 @@ public class ScoreManager : MonoBehaviour
 		_instance.StartCoroutine(_instance.FadeScore(scoreText));
 	}
 	
-	IEnumerator FadeScore(tk2dTextMesh score)
+	IEnumerator FadeScore(tk2dTextMesh scoreText)
 	{
 		float scoreDisplayDuration = 1f;
 		float scoreFadeTime = 0.25f;
 
-		Vector3 originalScale = score.scale;
+		Vector3 originalScale = scoreText.scale;
 
 		yield return new WaitForSeconds(scoreDisplayDuration);
 		
@@ -75,15 +75,15 @@ public class ScoreManager : MonoBehaviour
 		while (counter > 0)
 		{
 			float scale = counter/scoreFadeTime;
-			score.scale = new Vector3(scale * originalScale.x, scale * originalScale.y, 1f);
-			score.Commit();
+			scoreText.scale = new Vector3(scale * originalScale.x, scale * originalScale.y, 1f);
+			scoreText.Commit();
 			
 			counter -= Time.deltaTime;
 			yield return 0;
 		}
 		
 		// Scale is restored before Free so the pooled text comes back at full size.
-		score.scale = originalScale;
-		score.GetComponent<RecycleableObject>().Free();
+		scoreText.scale = originalScale;
+		scoreText.GetComponent<RecycleableObject>().Free();
 	}
 }

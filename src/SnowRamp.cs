@@ -102,16 +102,16 @@ public class SnowRamp : LevelSaveable {
 		// Setup Vertices
 		float step = 1f/oneStepCount;
 		for(int i = 0, max = vertices.Length; i < max; ++i) {
-			// step2 is the position within a row group, so the extra fourth row reuses the top-row
-			// branch with the back depth.
-			int step2 = i%vertexCount;
+			// groupIndex is the position within a row group, so the extra fourth row reuses the
+			// top-row branch with the back depth.
+			int groupIndex = i%vertexCount;
 
-			if(step2 < oneStepCount) {
+			if(groupIndex < oneStepCount) {
 				Vector3 core;
 				// The last sample is set to the final point exactly, so the ramp ends on the last
 				// control point.
-				if(step2 < (oneStepCount-1)) {
-					core = iTween.PointOnPath(points, step*step2);
+				if(groupIndex < (oneStepCount-1)) {
+					core = iTween.PointOnPath(points, step*groupIndex);
 				} else {
 					core = _points[_points.Length-1];
 				}
@@ -119,12 +119,12 @@ public class SnowRamp : LevelSaveable {
 				// front face.
 				core.z = i >= vertexCount ? _depth : -_depth;
 				vertices[i] = core;
-			} else if(step2 < twoStepCount) {
-				int index = step2-oneStepCount;
+			} else if(groupIndex < twoStepCount) {
+				int index = groupIndex-oneStepCount;
 				Vector3 outside = vertices[index];
 				// At both ends the lip drops straight down, because there is no neighbouring
 				// sample on both sides to give a perpendicular.
-				if(step2 == oneStepCount || step2 == twoStepCount-1) {
+				if(groupIndex == oneStepCount || groupIndex == twoStepCount-1) {
 					outside.y -= _lipDepth;
 					vertices[i] = outside;
 				} else {
@@ -134,7 +134,7 @@ public class SnowRamp : LevelSaveable {
 					vertices[i] = outside+(lipDirection*_lipDepth);
 				}
 			} else {
-				int index = step2-oneStepCount;
+				int index = groupIndex-oneStepCount;
 				Vector3 bottom = vertices[index];
 				// The bottom row is the same x position flattened onto y = 0.
 				bottom.y = 0;
@@ -244,12 +244,12 @@ public class SnowRamp : LevelSaveable {
 		// Setup Vertices
 		float step = 1f/oneStepCount;
 		for(int i = 0, max = vertices.Length; i < max; ++i) {
-			int step2 = i%twoStepCount;
+			int groupIndex = i%twoStepCount;
 
-			if(step2 < oneStepCount) {
+			if(groupIndex < oneStepCount) {
 				Vector3 core;
-				if(step2 < (oneStepCount-1)) {
-					core = iTween.PointOnPath(points, step*step2);
+				if(groupIndex < (oneStepCount-1)) {
+					core = iTween.PointOnPath(points, step*groupIndex);
 				} else {
 					core = _points[_points.Length-1];
 				}
@@ -258,7 +258,7 @@ public class SnowRamp : LevelSaveable {
 			} else {
 				// Ground vertices sit under each control point's x at y = 0, not under every
 				// sample.
-				Vector3 bottom = _points[step2-oneStepCount];
+				Vector3 bottom = _points[groupIndex-oneStepCount];
 				float depth = i >= twoStepCount ? _depth : -_depth;
 				vertices[i] = new Vector3(bottom.x, 0, depth);
 			}

@@ -277,12 +277,12 @@ public class SteamPipe : LevelSaveable {
 
 	private void PlaceCorner (Vector3 position, Vector3 next, Vector3 prev) {
 		// Pick Orientation
-		Vector3 next2 = (next-position).normalized;
-		Vector3 prev2 = (prev-position).normalized;
+		Vector3 toNext = (next-position).normalized;
+		Vector3 toPrev = (prev-position).normalized;
 
 		// The sum of the two leg directions points into the corner, which picks which of the four
 		// corner pieces to use.
-		Vector3 sum = next2+prev2;
+		Vector3 sum = toNext+toPrev;
 		GameObject corner;
 		if(sum.x > 0) {
 			if(sum.y > 0) {

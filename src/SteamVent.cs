@@ -147,11 +147,11 @@ public class SteamVent : LevelSaveable {
 
 	private void GenerateCollision() {
 		float angleRad = coneAngle*Mathf.Deg2Rad*0.5f;
-		float fullAngle = Mathf.PI/2;
+		float quarterTurn = Mathf.PI/2;
 		// The slant length of the cone edge, so x is the half-width at full range; x comes out
 		// negative.
 		float farRange = range/Mathf.Cos(angleRad);
-		float x = Mathf.Cos(angleRad+fullAngle)*farRange;
+		float x = Mathf.Cos(angleRad+quarterTurn)*farRange;
 
 		Vector3[] vertices = new Vector3[] {
 			new Vector3(0, 0, 2),

@@ -61,11 +61,11 @@ public class ThemeSelectPanel : MonoBehaviour
 		// pages 400 apart gives 0.25.
 		float position = Mathf.Min(Mathf.Abs(localOffset) / totalLocalXOffset, 1);
 		
-		Vector3 _pos = _transform.localPosition;
+		Vector3 panelPos = _transform.localPosition;
 		// The panel's y moves opposite to the pages' y, so the page in view stays at a steady
 		// height.
-		_pos.y = -Mathf.Lerp(panelCenter.children[startIndex].localPosition.y, panelCenter.children[endIndex].localPosition.y, position);
-		_transform.localPosition = _pos;
+		panelPos.y = -Mathf.Lerp(panelCenter.children[startIndex].localPosition.y, panelCenter.children[endIndex].localPosition.y, position);
+		_transform.localPosition = panelPos;
 		backgroundMaterial.color = Color.Lerp(backgroundColors[startIndex], backgroundColors[endIndex], position);
 	}
 }

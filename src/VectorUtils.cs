@@ -111,9 +111,9 @@ public class VectorUtils
         return new Vector2(x, y); //This line segment intersects at (x,y)
     }
     
-    public static Vector4 Multiply(Vector4 v_1, Vector4 v_2)
+    public static Vector4 Multiply(Vector4 a, Vector4 b)
     {
-        return new Vector4(v_1.x * v_2.x, v_1.y * v_2.y , v_1.z * v_2.z, v_1.w * v_2.w);
+        return new Vector4(a.x * b.x, a.y * b.y , a.z * b.z, a.w * b.w);
     }
     
     //gluttonous check to see if we intersect the given sphere with a given ray (raycast)
@@ -128,11 +128,11 @@ public class VectorUtils
         // c is the squared origin-to-centre distance minus the squared radius. A discriminant of
         // zero or more meets the line; it is a hit when the span between the two roots, in
         // lengths of the vector, overlaps 0..1: from the origin to the given distance.
-        float myBValue = (b * b) - (4 * a * c);
+        float discriminant = (b * b) - (4 * a * c);
         
-        if(myBValue >= 0)
+        if(discriminant >= 0)
         {
-            float root = Mathf.Sqrt(myBValue);
+            float root = Mathf.Sqrt(discriminant);
             return (-b - root) / (2 * a) <= 1 && (-b + root) / (2 * a) >= 0;
         }
         else

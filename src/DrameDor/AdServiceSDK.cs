@@ -28,12 +28,12 @@ namespace DrameDor
 		private string defaultConfigFileName;
 		private AdService adService;
 		
-		public AdServiceSDK(AdService go, string url, string defaultConfigName)
+		public AdServiceSDK(AdService service, string url, string defaultConfigName)
 		{
 			instance = this;
 			defaultConfigFileName = defaultConfigName;
 			isInitiated = false;
-			adService = go;
+			adService = service;
 			configURL = url;
 			AdServiceMap.Init();
 
@@ -95,13 +95,13 @@ namespace DrameDor
 				// "placement" is the key SaveCurrentConfigFile writes.
 				if(dict.ContainsKey("placement"))
 				{
-					Dictionary<string, object> networks = dict["placement"] as Dictionary<string, object>;
+					Dictionary<string, object> placements = dict["placement"] as Dictionary<string, object>;
 					
-					foreach(string key in networks.Keys)
+					foreach(string key in placements.Keys)
 					{
 						// A placement value of 0 turns the location off, and any other integer
 						// turns it on. The saved file holds the bools SaveCurrentConfigFile wrote.
-						adServicePlacements.AddPlacement(key, networks[key] is bool ? (bool)networks[key] : int.Parse(networks[key].ToString()) != 0);
+						adServicePlacements.AddPlacement(key, placements[key] is bool ? (bool)placements[key] : int.Parse(placements[key].ToString()) != 0);
 					}
 				}
 
@@ -213,18 +213,18 @@ namespace DrameDor
 				for(int i = 0; i < networkList.Count; i++)
 				{
 					AdServiceNetworkList adNetworkList = new AdServiceNetworkList();
-					Dictionary<string, object> networkPlacements = networkList[i] as Dictionary<string, object>;
+					Dictionary<string, object> countryGroup = networkList[i] as Dictionary<string, object>;
 					
 					// Each entry must have "country" and "networks" keys, otherwise the indexer
 					// throws.
-					List<object> countries = networkPlacements["country"] as List<object>;
+					List<object> countries = countryGroup["country"] as List<object>;
 					
 					for(int j = 0; j < countries.Count; j++)
 					{
 						adNetworkList.AddCountryCode(countries[j].ToString());
 					}
 					
-					Dictionary<string, object> networks = networkPlacements["networks"] as Dictionary<string, object>;
+					Dictionary<string, object> networks = countryGroup["networks"] as Dictionary<string, object>;
 					
 					foreach(string key in networks.Keys)
 					{
@@ -261,16 +261,16 @@ namespace DrameDor
 				for(int i = 0; i < networkList.Count; i++)
 				{
 					AdServiceNetworkList adNetworkList = new AdServiceNetworkList();
-					Dictionary<string, object> networkPlacements = networkList[i] as Dictionary<string, object>;
+					Dictionary<string, object> countryGroup = networkList[i] as Dictionary<string, object>;
 					
-					List<object> countries = networkPlacements["country"] as List<object>;
+					List<object> countries = countryGroup["country"] as List<object>;
 					
 					for(int j = 0; j < countries.Count; j++)
 					{
 						adNetworkList.AddCountryCode(countries[j].ToString());
 					}
 					
-					Dictionary<string, object> networks = networkPlacements["networks"] as Dictionary<string, object>;
+					Dictionary<string, object> networks = countryGroup["networks"] as Dictionary<string, object>;
 					
 					foreach(string key in networks.Keys)
 					{
@@ -302,11 +302,11 @@ namespace DrameDor
 			{
 				adServicePlacements = new AdServicePlacements();
 				
-				Dictionary<string, object> networks = dict["placement"] as Dictionary<string, object>;
+				Dictionary<string, object> placements = dict["placement"] as Dictionary<string, object>;
 				
-				foreach(string key in networks.Keys)
+				foreach(string key in placements.Keys)
 				{
-					adServicePlacements.AddPlacement(key, int.Parse(networks[key].ToString()) != 0);
+					adServicePlacements.AddPlacement(key, int.Parse(placements[key].ToString()) != 0);
 				}
 			}
 			
@@ -395,9 +395,9 @@ namespace DrameDor
 				// A pending cache request means a fallback is already in progress, so the order is
 				// not reset even for a new request. A retry passes newRequest false to keep the
 				// advanced network.
-				bool addedNew = interstitialNetwork.IsCacheRequested(location);
+				bool cacheRequested = interstitialNetwork.IsCacheRequested(location);
 
-				if(newRequest && !addedNew)
+				if(newRequest && !cacheRequested)
 				{
 					interstitialNetwork.ResetNetworkOrder();
 				}
@@ -483,9 +483,9 @@ namespace DrameDor
 			
 			if(adServicePlacements.PlacementAvailable(location))
 			{
-				bool addedNew = incentiveNetwork.IsCacheRequested(location);
+				bool cacheRequested = incentiveNetwork.IsCacheRequested(location);
 
-				if(newRequest && !addedNew)
+				if(newRequest && !cacheRequested)
 				{
 					incentiveNetwork.ResetNetworkOrder();
 				}
@@ -606,7 +606,7 @@ namespace DrameDor
 			}
 		}
 
-		private static void RemoveCacheRequest(AdServiceNetworkList adservice, string location)
+		private static void RemoveCacheRequest(AdServiceNetworkList networkList, string location)
 		{
 			// Any cleanup for the queued location also cancels the pending cache-and-show.
 			if(cacheAndShowInterstitial.Equals(location))
@@ -614,7 +614,7 @@ namespace DrameDor
 				cacheAndShowInterstitial = string.Empty;	
 			}
 
-			adservice.RemoveCacheRequest(location);
+			networkList.RemoveCacheRequest(location);
 		}
 	}
 }
