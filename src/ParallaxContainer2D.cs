@@ -94,7 +94,7 @@ public class ParallaxContainer2D : MonoBehaviour
         }
         // Depth and near offset are divided by the camera parent's z scale so that they are in
         // local units.
-        var parentScaleZ              = mainCamera.transform.parent.localScale.z;
+        var parentScaleZ    = mainCamera.transform.parent.localScale.z;
         _containerBounds.z  = (mainCamera.farClipPlane - mainCamera.nearClipPlane) / parentScaleZ;
         _camZOffset         = mainCamera.nearClipPlane / parentScaleZ;
     }
